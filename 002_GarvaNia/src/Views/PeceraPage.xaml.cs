@@ -1,0 +1,75 @@
+using GarvaNia.Helpers;
+using Newtonsoft.Json;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GarvaNia.Views {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PeceraPage : ContentPage {
+        /// <summary>
+        /// Shape of the JSON reply from the tank function; only the Result flag is read.
+        /// </summary>
+        public class ActionResult {
+            public bool Result { get; set; }
+        }
+        public FontSizeProvider FontSizeProvider { get; set; }
+
+        public PeceraPage() {
+
+            // Must be set before InitializeComponent, since the XAML bindings resolve against this
+            // page and would find a null provider otherwise.
+            FontSizeProvider = new FontSizeProvider(); // Inicializa FontSizeProvider antes de usar bindings en InitializeComponent
+            BindingContext = this;
+            InitializeComponent();
+
+        }
+        protected override void OnAppearing() {
+            base.OnAppearing();
+        }
+
+        /// <summary>
+        /// Async void: exceptions from the call are not awaited by the button handlers, and the
+        /// deserialized result is discarded, so a failed command shows nothing on screen.
+        /// </summary>
+        private async void azure(String accion) {
+
+            var response = await AzureFunction.InsertarAccionPecera(1, accion);
+            JsonConvert.DeserializeObject<ActionResult>(response);
+
+        }
+
+        private void btVen_Clicked(object sender, EventArgs e) {
+            azure("ven");
+
+        }
+        private void btSaluda_Clicked(object sender, EventArgs e) {
+            azure("saluda");
+
+        }
+        private void btLoop_Clicked(object sender, EventArgs e) {
+            azure("loop");
+
+        }
+        /// <summary>
+        /// The Vuelve button sends "vete", not "vuelve".
+        /// </summary>
+        private void btVuelve_Clicked(object sender, EventArgs e) {
+            azure("vete");
+
+        }
+        private void btComer_Clicked(object sender, EventArgs e) {
+            azure("comer");
+
+        }
+        private void btDormir_Clicked(object sender, EventArgs e) {
+            azure("dormir");
+
+        }
+        private void btDespertar_Clicked(object sender, EventArgs e) {
+            azure("despertar");
+
+        }
+
+    }
+}
