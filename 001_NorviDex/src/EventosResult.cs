@@ -57,6 +57,21 @@ namespace NorviDex
 	}
 
 	/// <summary>
+	/// Evento nuevo que la app envía al hotel; el servidor le da su GUID y su estado.
+	/// </summary>
+	public class EventosAdd
+	{
+		public DateTime FechaHora { get; set; }
+		public string Lugar { get; set; }
+		public string Concepto { get; set; }
+		public int Importancia { get; set; }
+		public int Tipo { get; set; }
+		public byte PuedeCancelarse { get; set; }
+		public byte PuedeUtilizarse { get; set; }
+		public DateTime? FechaEvento { get; set; }
+	}
+
+	/// <summary>
 	/// These numbers are stored in Estado; renumbering them changes which icon existing events
 	/// show.
 	/// </summary>

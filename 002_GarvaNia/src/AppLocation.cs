@@ -23,7 +23,7 @@ namespace GarvaNia
 
             // The connection string must be set before GetContainer is called, because the
             // container is resolved from it.
-            AzureStorage.StorageConnection = "DefaultEndpointsProtocol=https;AccountName=<account-name>;AccountKey=<account-key>;EndpointSuffix=core.windows.net";
+            AzureStorage.StorageConnection = AzureStorage.BASICSTORAGECONECTION;
 
             CloudBlobContainer container = AzureStorage.GetContainer("garvania");
 

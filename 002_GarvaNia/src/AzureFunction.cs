@@ -19,7 +19,11 @@ namespace GarvaNia
         /// <summary>
         /// Función del servidor de GarvaNia
         /// </summary>
-        const string AZURE_FUNCTION_URL = "https://guestservices.example/api/GetCustomerInfo?";
+        public static string AZURE_FUNCTION_URL = "https://guestservices.example/api/GetCustomerInfo?";
+        /// <summary>
+        /// Función de GarvaNia que obtiene los hoteles
+        /// </summary>
+        public static string GARVANIA_FUNCTION_URL = "https://functions.example/api/GetCustomerInfo?";
         /// <summary>
         /// Indica el servidor que se utiliza para las solicitudes
         /// </summary>
@@ -97,7 +101,7 @@ namespace GarvaNia
             try
             {
                 var client = new HttpClient();
-                var uri = new Uri("https://guestservices.example/api/GetCustomerInfo?hotel=" + codigoApp);
+                var uri = new Uri(AZURE_FUNCTION_URL + "hotel=" + codigoApp);
                 var response = await client.GetStringAsync(uri);
 
                 hotel = JsonConvert.DeserializeObject<HotelUsuario>(response);
@@ -578,7 +582,7 @@ namespace GarvaNia
             // Uses the fixed base with key "action" and has no try/catch. It returns the raw body,
             // and network errors reach the caller.
             HttpClient client = new HttpClient();
-            Uri uri = new Uri("https://guestservices.example/api/GetCustomerInfo?action=" + idpez.ToString() + GlobalVars.FIELDSEPARATOR + accion);
+            Uri uri = new Uri(AZURE_FUNCTION_URL + "action=" + idpez.ToString() + GlobalVars.FIELDSEPARATOR + accion);
             return await client.GetStringAsync(uri);
         }
 

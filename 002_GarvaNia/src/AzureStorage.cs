@@ -14,7 +14,7 @@ namespace GarvaNia
     /// </summary>
     public static class AzureStorage
     {
-        public const string BASICSTORAGECONECTION = "DefaultEndpointsProtocol=https;AccountName=<account-name>;AccountKey=<account-key>;EndpointSuffix=core.windows.net";
+        public static string BASICSTORAGECONECTION = "DefaultEndpointsProtocol=https;AccountName=<account-name>;AccountKey=<account-key>;EndpointSuffix=core.windows.net";
         /// <summary>
         /// No method here assigns this field. It must hold a valid connection string before the
         /// first call, because CloudStorageAccount.Parse throws on null or malformed input.

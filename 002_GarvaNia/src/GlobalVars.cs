@@ -348,8 +348,8 @@ namespace GarvaNia
             Hotel = configuracionGeneral.Hoteles[Configuracion.HotelItemIndexSelected].Hotel;
 
             Hotel.GarvaNiaContainerName = "garvania";
-            Hotel.PathGarvaNiaStorage = "https://storage.example/garvania";
-            Hotel.PathStorage = "https://storage.example/" + Hotel.ContainerName;
+            Hotel.PathGarvaNiaStorage = Storage.UrlBase + "garvania";
+            Hotel.PathStorage = Storage.UrlBase + Hotel.ContainerName;
 
             if (string.IsNullOrEmpty(Hotel.BackGroundMainPageColor))
             {
@@ -369,9 +369,9 @@ namespace GarvaNia
             Hotel.Idiomas = ConvertIdiomas(configuracionGeneral.Hoteles[Configuracion.HotelItemIndexSelected].Idiomas);
             Hotel.LegalTextHTML = "/LOPD/LOPD_XXX.html";
 
-            Hotel.AzureBlobCadenaConexion1 = "DefaultEndpointsProtocol=https;AccountName=<account-name>;AccountKey=<account-key>;EndpointSuffix=core.windows.net";
+            Hotel.AzureBlobCadenaConexion1 = AzureStorage.BASICSTORAGECONECTION;
 
-            Hotel.PathFunctionGarvaNia = "https://functions.example/api/GetCustomerInfo?";
+            Hotel.PathFunctionGarvaNia = AzureFunction.GARVANIA_FUNCTION_URL;
         }
 
         /// <summary>

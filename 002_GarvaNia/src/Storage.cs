@@ -9,7 +9,11 @@ namespace GarvaNia
         /// Base for names written as "*name". Concatenation adds no separator, so the trailing
         /// slash must stay.
         /// </summary>
-        public static string GarvaNiaUrlBase = "https://storage.example/hotelcomun/";
+        public static string GarvaNiaUrlBase => UrlBase + "hotelcomun/";
+        /// <summary>
+        /// Dirección de los contenedores del almacenamiento
+        /// </summary>
+        public static string UrlBase = "https://storage.example/";
         
         /// <summary>
         /// Gets the path for a specific file in the storage of the hotel folder in blob 

@@ -1,6 +1,7 @@
-using Syncfusion.SfPdfViewer.XForms;
+using NorviDex;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -11,7 +12,7 @@ namespace GarvaNia.Models
     /// A list row is either a date header or an event, chosen by EsCabeceraFecha. Set that flag
     /// before binding, since the derived properties raise no change notifications.
     /// </summary>
-    public class Animacion
+    public class Noticia
     {
         public DateTime? Fecha { get; set; }
         public string Cabecera { get; set; }
@@ -26,6 +27,19 @@ namespace GarvaNia.Models
         public byte Tipo { get; set; }
         public string PathImagen { get; set; }
         public string Dia { get; set; }
+        public int IDNoticia { get; set; }
+        public DateTime FechaDesde { get; set; }
+        public DateTime FechaHasta { get; set; }
+        public double Latitud { get; set; }
+        public double Longitud { get; set; }
+        public string Distancia { get; set; }
+        public double DistanciaNumerico { get; set; }
+        /// <summary>
+        /// Letras de los días de la semana (DLMXJVS) en que se repite; null si no se repite.
+        /// </summary>
+        public string SoloEstosDias { get; set; }
+        public string Web { get; set; }
+        public string Video360 { get; set; }
 
         public bool EsCabeceraFecha = false;
         /// <summary>
@@ -91,8 +105,65 @@ namespace GarvaNia.Models
             }
         }
 
-        public Animacion()
+        /// <summary>
+        /// Una fila creada así es una cabecera de fecha, hasta que OnCreate la convierte en evento.
+        /// </summary>
+        public Noticia()
         {
+            EsCabeceraFecha = true;
+        }
+
+        public Noticia(NoticiaJSON json)
+        {
+            int.TryParse(json.idNoticia, out int id);
+            IDNoticia = id;
+            Cabecera = json.cabecera;
+            LugarHora = json.lugarHora;
+            Texto = json.texto;
+            PathImagen = json.PathImagen;
+            FechaDesde = json.fechaDesde;
+            FechaHasta = json.fechaHasta;
+            Latitud = json.latitud;
+            Longitud = json.longitud;
+            DistanciaNumerico = (double)json.distancia;
+            SoloEstosDias = json.SoloEstosDias;
+            Web = json.Web;
+            Video360 = json.Video360;
+            Tipo = json.Tipo;
+            Update();
+        }
+
+        public Noticia(CulturaJSON json)
+        {
+            Cabecera = json.CabeceraCultural;
+            Texto = json.Respuesta;
+            PathImagen = "*Cultural/ZQuiz" + json.Foto + ".jpg";
+            Latitud = json.Latitud;
+            Longitud = json.Longitud;
+            Update();
+        }
+
+        /// <summary>
+        /// Completa un evento creado con sus datos: deja de ser cabecera y prepara texto e imagen.
+        /// </summary>
+        public void OnCreate()
+        {
+            EsCabeceraFecha = false;
+            Update();
+        }
+
+        public Noticia Clonar()
+        {
+            return (Noticia)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// Guarda la imagen en la caché de CachedImage.
+        /// </summary>
+        public async Task CargarCache()
+        {
+            if (ImageName != null && ImageName.StartsWith("http"))
+                await CachedImage.LoadToFileAsync(ImageName);
         }
 
         /// <summary>
@@ -105,6 +176,9 @@ namespace GarvaNia.Models
             if (PathImagen == string.Empty)
                 PathImagen = null;
 
+            if (SoloEstosDias == string.Empty)
+                SoloEstosDias = null;
+
             if (Texto.Length > 150)
                 TextoLimitado = Texto.Substring(0, 150) + "...";
             else
@@ -116,6 +190,14 @@ namespace GarvaNia.Models
             ImageName = (Storage.GetImageSourceFromHotelFolder(PathImagen, true) as UriImageSource).Uri.AbsoluteUri;
         }
 
+    }
+
+    /// <summary>
+    /// Preguntas culturales guardadas bajo "cultural".
+    /// </summary>
+    public class Cultural
+    {
+        public List<CulturaJSON> Items { get; set; }
     }
 
     /// <summary>
@@ -176,5 +258,52 @@ namespace GarvaNia.Models
         /// </summary>
         [XmlElementAttribute(ElementName = "row")]
         public List<H2DCulturaItem> Row { get; set; }
+    }
+
+    /// <summary>
+    /// Maps one "row" element of Noticias.xml. Tipo chooses the list the row belongs to.
+    /// </summary>
+    [XmlRootAttribute(ElementName = "row")]
+    public class H2DNoticia
+    {
+        [XmlElementAttribute(ElementName = "IDNoticia")]
+        public string IDNoticia { get; set; }
+        [XmlElementAttribute(ElementName = "Cabecera")]
+        public string Cabecera { get; set; }
+        [XmlElementAttribute(ElementName = "LugarHora")]
+        public string LugarHora { get; set; }
+        [XmlElementAttribute(ElementName = "Web")]
+        public string Web { get; set; }
+        [XmlElementAttribute(ElementName = "Longitud")]
+        public string Longitud { get; set; }
+        [XmlElementAttribute(ElementName = "Latitud")]
+        public string Latitud { get; set; }
+        [XmlElementAttribute(ElementName = "FechaDesde")]
+        public string FechaDesde { get; set; }
+        [XmlElementAttribute(ElementName = "FechaHasta")]
+        public string FechaHasta { get; set; }
+        [XmlElementAttribute(ElementName = "Texto")]
+        public string Texto { get; set; }
+        [XmlElementAttribute(ElementName = "TextoING")]
+        public string TextoING { get; set; }
+        [XmlElementAttribute(ElementName = "TextoALE")]
+        public string TextoALE { get; set; }
+        [XmlElementAttribute(ElementName = "PathImagen")]
+        public string PathImagen { get; set; }
+        [XmlElementAttribute(ElementName = "Video360")]
+        public string Video360 { get; set; }
+        [XmlElementAttribute(ElementName = "SoloEstosDias")]
+        public string SoloEstosDias { get; set; }
+        [XmlElementAttribute(ElementName = "LocalizacionEsExacta")]
+        public string LocalizacionEsExacta { get; set; }
+        [XmlElementAttribute(ElementName = "Tipo")]
+        public byte Tipo { get; set; }
+    }
+
+    [XmlRootAttribute(ElementName = "root")]
+    public class H2DNoticias
+    {
+        [XmlElementAttribute(ElementName = "row")]
+        public List<H2DNoticia> Row { get; set; }
     }
 }

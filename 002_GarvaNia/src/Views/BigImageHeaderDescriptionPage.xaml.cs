@@ -28,7 +28,7 @@ namespace GarvaNia.Views
             InitializeComponent();
 
             // Title stays unset for any other language.
-            if (GlobalVars.Configuracion.Idioma == Idiomas.Español)
+            if (GlobalVars.Configuracion.Idioma == Idiomas.Castellano)
             {
                 this.Title = pageTipo1.Titulo;
             }

@@ -1,5 +1,4 @@
 using GarvaNia.Models;
-using GarvaNia.Resources;
 using Rg.Plugins.Popup.Services;
 using System;
 using Xamarin.Forms;

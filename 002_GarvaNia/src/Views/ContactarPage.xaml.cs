@@ -7,6 +7,7 @@ namespace GarvaNia.Views
     using System.Resources;
     using Xamarin.Essentials;
     using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactarPage : ContentPage
@@ -99,7 +100,7 @@ namespace GarvaNia.Views
 
             // If the language matches none of these four, Title keeps its previous value. Cabecera
             // in OnLoad likewise stays null.
-            if (GlobalVars.Configuracion.Idioma == Idiomas.Catalan)
+            if (GlobalVars.Configuracion.Idioma == Idiomas.Castellano)
                 Title = GlobalVars.Contactar.Titulo;
             if (GlobalVars.Configuracion.Idioma == Idiomas.Ingles)
                 Title = GlobalVars.Contactar.TituloING;
@@ -133,7 +134,7 @@ namespace GarvaNia.Views
             foreach (ContactarJSon item in GlobalVars.Contactar.List)
             {
                 var linea = new Contactar();
-                if (GlobalVars.Configuracion.Idioma == Idiomas.Catalan)
+                if (GlobalVars.Configuracion.Idioma == Idiomas.Castellano)
                     linea.Cabecera = item.Cabecera;
                 if (GlobalVars.Configuracion.Idioma == Idiomas.Ingles)
                     linea.Cabecera = item.CabeceraING;

@@ -1,6 +1,3 @@
-using GarvaNia.Controls;
-using GarvaNia.Lopd;
-using GarvaNia.Services;
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 using GarvaNia.Models;
 

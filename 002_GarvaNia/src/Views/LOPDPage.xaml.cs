@@ -1,5 +1,4 @@
 using GarvaNia.Models;
-using GarvaNia.Settings;
 using System;
 using System.Threading.Tasks;
 using System.Linq;

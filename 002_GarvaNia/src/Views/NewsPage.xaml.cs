@@ -205,7 +205,7 @@ namespace GarvaNia.Views
             if (data == null)
             {
                 lstNews.IsRefreshing = true;
-                NoticiaParent parent = await AzureFunction.GetNewsInfo(GlobalVars.Idioma, (int)newsType, GlobalVars.Hotel.Localizaciones, GlobalVars.User.FechaLlegada, GlobalVars.User.FechaSalida);
+                NoticiaParent parent = await AzureFunction.GetNewsInfo(GlobalVars.Idioma, (byte)newsType, GlobalVars.Hotel.Localizaciones, GlobalVars.User.FechaLlegada, GlobalVars.User.FechaSalida);
                 // When the server reports nothing newer, the method returns before the list, the
                 // distances and the title are touched, so the page keeps what it already shows.
                 if (parent.NoNeedToUpdate)
@@ -340,7 +340,7 @@ namespace GarvaNia.Views
                 lstNews.IsRefreshing = true;
                 DateTime fechaConsultaDesde = GlobalVars.User.FechaLlegada;
                 DateTime fechaConsultaHasta = GlobalVars.User.FechaSalida;
-                NoticiaParent parent = await AzureFunction.GetNewsInfo(GlobalVars.Idioma, (int)newsType, GlobalVars.Hotel.Localizaciones, fechaConsultaDesde, fechaConsultaHasta);
+                NoticiaParent parent = await AzureFunction.GetNewsInfo(GlobalVars.Idioma, (byte)newsType, GlobalVars.Hotel.Localizaciones, fechaConsultaDesde, fechaConsultaHasta);
                 if (parent.NoNeedToUpdate)
                 {
                     lstNews.IsRefreshing = false;

@@ -1,4 +1,3 @@
-using GarvaNia.Helpers;
 using Newtonsoft.Json;
 using System;
 using Xamarin.Forms;

@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GarvaNia.Models;
-using HotelHubClient.Services;
-using NorviDex.Models;
 
 namespace GarvaNia.Views
 {

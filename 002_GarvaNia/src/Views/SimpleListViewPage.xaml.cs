@@ -28,7 +28,7 @@ namespace GarvaNia.Views
             GlobalPages.InitializePage(this, true);
 
             // If the language matches none of these, Title is left unset.
-            if (GlobalVars.Configuracion.Idioma == Idiomas.Espanol)
+            if (GlobalVars.Configuracion.Idioma == Idiomas.Castellano)
             {
                 Title = pagina.Titulo;
             }

@@ -4,12 +4,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using GarvaNia.Helpers;
-using GarvaNia.Controls;
 using NorviDex;
-using PortableAzure;
 
-using NorviDex.Cardex;
 
 namespace GarvaNia.Views
 {
@@ -99,7 +95,7 @@ namespace GarvaNia.Views
                 ctProgress.IsVisible = true;
 
                 // Primero consulto en Hotels si el Hotel existe, casi más rapido que en Bookings no se pierde mucho tiempo si no existe
-                if ((await GlobalVars.CheckWifiAndDisplayAlert(this)) == eOperationalStatus.NoInternet) return;
+                if ((await GlobalVars.CheckWifiAndDisplayAlert(this)) == CheckWifiStates.NoInternet) return;
                 HotelUsuario hu = await AzureFunction.GetHotel(codigoHotel);
                 if (hu.Hotel == null)
                 {
@@ -195,7 +191,7 @@ namespace GarvaNia.Views
                 ctProgress.IsVisible = true;
 
                 // Primero consulto en Hotels si el Hotel existe, casi más rapido que en Bookings no se pierde mucho tiempo si no existe
-                if ((await GlobalVars.CheckWifiAndDisplayAlert(this)) == eOperationalStatus.NoInternet) return;
+                if ((await GlobalVars.CheckWifiAndDisplayAlert(this)) == CheckWifiStates.NoInternet) return;
 
                 TheKeys.RemoveAllButUser();
                 HotelUsuario hu = await AzureFunction.GetHotel(codigoHotel);
