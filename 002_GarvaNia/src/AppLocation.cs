@@ -244,9 +244,9 @@ namespace GarvaNia
             return GlobalVars.IsKeyStored("locations");
         }
         /// <summary>
-        /// Returns true only when a cached table was applied. Otherwise it starts the download
-        /// without awaiting it and returns false at once, so TextLocations is filled later, or not
-        /// at all if the download fails.
+        /// Returns true only when a cached table was applied. Otherwise it fills the built-in texts,
+        /// starts the download without awaiting it and returns false at once, so the downloaded
+        /// table replaces them later, or not at all if the download fails.
         /// </summary>
         public static bool LoadTextLocation()
         {
@@ -261,8 +261,9 @@ namespace GarvaNia
             }
             else
             {
-                // The task is discarded, so exceptions that escape CargarTextosDeAzure are not
-                // observed here.
+                // The built-in texts are shown until the download replaces them. The task is
+                // discarded, so exceptions that escape CargarTextosDeAzure are not observed here.
+                SetTexts();
                 _ = CargarTextosDeAzure();
                 return false;
             }
