@@ -322,5 +322,162 @@ namespace GarvaNia.Views
          }
          return -1;
       }
+
+      #region miembros
+
+      public class Pais
+      {
+         public int IDPais { get; set; }
+         public string NPais { get; set; }
+      }
+
+      string key = TheKeys.KEYCARDEX;
+      // Static, so the split of paisesComma is done once and reused by every later page.
+      static string[] paises;
+      List<Pais> Paises;
+      List<string> TiposDoc;
+      List<string> TiposDocEspaña;
+      List<string> Sexos;
+
+      List<Pax> paxes;
+      Image[] paxImages;
+      Pax currentPax;
+      bool procesarOnUpdate;
+      // Travellers of the booking, at least one and at most the five images of the page.
+      int totalPax = Math.Max(1, Math.Min(5, GlobalVars.User.NumAD + GlobalVars.User.NumNI));
+      #endregion
+
+      /// <summary>
+      /// Slots beyond totalPax get no image, so they take no room and can't be tapped.
+      /// </summary>
+      ImageSource PathImg(Pax pax)
+      {
+         if (pax.Index >= totalPax)
+            return null;
+         return pax.EsHombre ? "PaxHombre.png" : "PaxMujer.png";
+      }
+
+      /// <summary>
+      /// Only the first traveller must give an email; the others may leave it empty.
+      /// </summary>
+      bool IsEmailValid(Pax pax)
+      {
+         if (string.IsNullOrEmpty(pax.Email))
+            return pax.Index != 0;
+         return System.Text.RegularExpressions.Regex.IsMatch(pax.Email.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+      }
+
+      void ShowAlergeno(int i)
+      {
+         Switch sw = this.FindByName<Switch>("ctAlg" + i.ToString("00"));
+         sw.IsToggled = currentPax.Alergenos != null && i < currentPax.Alergenos.Length && currentPax.Alergenos[i];
+      }
+
+      void CopyFromFormToCurrentPax()
+      {
+         currentPax.Nombre = ctNombre.Text;
+         currentPax.Apellido1 = ctApellido1.Text;
+         currentPax.Apellido2 = ctApellido2.Text;
+         currentPax.DNI = ctDNI.Text;
+         currentPax.FechaNacimiento = ctFechaNacimiento.Date;
+         // With no country selected (-1) the stored one is kept, e.g. a name saved in another
+         // language.
+         if (ctPais.SelectedIndex >= 0)
+         {
+            currentPax.Pais = Paises[ctPais.SelectedIndex].NPais;
+            currentPax.IDPaisDireccion = Paises[ctPais.SelectedIndex].IDPais;
+         }
+         if (ctPaisDoc.SelectedIndex >= 0)
+         {
+            currentPax.PaisDoc = Paises[ctPaisDoc.SelectedIndex].NPais;
+            currentPax.IDPaisDoc = Paises[ctPaisDoc.SelectedIndex].IDPais;
+         }
+         currentPax.FechaExpedicion = ctFechaExpedicion.Date;
+         currentPax.TipoDoc = ctTipoDoc.SelectedIndex;
+         currentPax.EsHombre = ctSexo.SelectedIndex == 0;
+         currentPax.Direccion = ctDireccion.Text;
+         currentPax.CP = ctCP.Text;
+         currentPax.Poblacion = ctPoblacion.Text;
+         currentPax.Provincia = ctProvincia.Text;
+         currentPax.Email = ctEMail.Text;
+         if (currentPax.Alergenos == null || currentPax.Alergenos.Length < 14)
+            currentPax.Alergenos = new bool[15];
+         for (int i = 0; i <= 13; i++)
+            currentPax.Alergenos[i] = this.FindByName<Switch>("ctAlg" + i.ToString("00")).IsToggled;
+      }
+
+      /// <summary>
+      /// Shared by every view of the form. Changes made by ShowPaxInfo itself are ignored.
+      /// </summary>
+      void Ct_Changed(object sender, EventArgs e)
+      {
+         if (!procesarOnUpdate)
+            return;
+         CopyFromFormToCurrentPax();
+         ShowPaxInfo(true);
+      }
+
+      /// <summary>
+      /// Same rules as the red labels of ShowPaxInfo.
+      /// </summary>
+      bool PaxCompleto(Pax pax)
+      {
+         if (string.IsNullOrEmpty(pax.Nombre) || string.IsNullOrEmpty(pax.Apellido1) || string.IsNullOrEmpty(pax.DNI))
+            return false;
+         if (pax.IDPaisDoc == 1 && string.IsNullOrEmpty(pax.Apellido2))
+            return false;
+         if (pax.FechaNacimiento >= DateTime.Today || pax.FechaExpedicion == DateTime.Today)
+            return false;
+         if (string.IsNullOrEmpty(pax.Pais) || pax.TipoDoc == -1 || !IsEmailValid(pax))
+            return false;
+         if (pax.Index == 0 && (string.IsNullOrEmpty(pax.Direccion) || string.IsNullOrEmpty(pax.CP) || string.IsNullOrEmpty(pax.Poblacion)))
+            return false;
+         return true;
+      }
+
+      private async void ctTransmitir_Clicked(object sender, EventArgs e)
+      {
+         CopyFromFormToCurrentPax();
+         // The first traveller is always checked; the others only once they have a name, as
+         // SendCardex leaves out the ones without it.
+         for (int i = 0; i < 5; i++)
+         {
+            if ((i == 0 || !string.IsNullOrEmpty(paxes[i].Nombre)) && !PaxCompleto(paxes[i]))
+            {
+               await DisplayAlert(AppLocation.GetTextLocation(TextLocationID.Cardex_DatosIncorrectos), AppLocation.GetTextLocation(TextLocationID.Cardex_FaltanDatosPax1 + i), "OK");
+               // The form moves to that traveller so the red labels show what is missing.
+               currentPax = paxes[i];
+               procesarOnUpdate = false;
+               ShowPaxInfo();
+               procesarOnUpdate = true;
+               return;
+            }
+         }
+         if (!await DisplayAlert(Title, AppLocation.GetTextLocation(TextLocationID.Cardex_SeguroTransmitir), AppLocation.GetTextLocation(TextLocationID.Cardex_SiDatosCorrectos), AppLocation.GetTextLocation(TextLocationID.Cardex_NoDatosCorrectos)))
+            return;
+         // Transmitir runs once the time popup has closed.
+         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new HoraLlegadaPopup(Transmitir));
+      }
+
+      async void Transmitir(DateTime horaLlegada)
+      {
+         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new TransmitiendoPopup(AppLocation.GetTextLocation(TextLocationID.Transmitiendo)));
+         // SendCardex waits for the post with .Result, so it runs off the UI thread to keep the
+         // popup drawn.
+         bool ok = await System.Threading.Tasks.Task.Run(() => AzureFunction.SendCardex(GlobalVars.Hotel.LocalizadorInternoHotel, GlobalVars.User.IDReserva, horaLlegada, paxes));
+         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+         if (ok)
+         {
+            // Stored under the same key LoadPaxes reads, so the form comes back filled.
+            GlobalVars.StoreSecureKey(key, JsonConvert.SerializeObject(paxes));
+            GlobalVars.User.CardexTransmitido = true;
+            GlobalVars.SaveUser();
+            await Navigation.PopAsync();
+         }
+         else
+         {
+            await DisplayAlert("Error", AppLocation.GetTextLocation(TextLocationID.Error_VuelvaIntentarlo), "OK");
+         }
+      }
    }
 }
