@@ -10,15 +10,18 @@ namespace GarvaNia
   public static class GlobalPages
   {
     /// <summary>
-    /// Assumes MainPage is a NavigationPage and that both colour resources exist; otherwise the
-    /// casts throw.
+    /// Assumes both colour resources exist; otherwise the casts throw.
     /// </summary>
     public static void InitializePage(ContentPage page, bool hasNavigationBar = true)
     {
       if (hasNavigationBar)
       {
-        ((NavigationPage)Application.Current.MainPage).BarBackgroundColor = (Color)Application.Current.Resources["BackGroundPrimaryColor"];
-        ((NavigationPage)Application.Current.MainPage).BarTextColor = (Color)Application.Current.Resources["LabelPrimaryColor"];
+        // While App builds its first page, MainPage is not set yet and there is no bar to colour.
+        if (Application.Current.MainPage is NavigationPage navigationPage)
+        {
+          navigationPage.BarBackgroundColor = (Color)Application.Current.Resources["BackGroundPrimaryColor"];
+          navigationPage.BarTextColor = (Color)Application.Current.Resources["LabelPrimaryColor"];
+        }
       }
       else
       {
