@@ -197,6 +197,13 @@ namespace PhoneHost
                 ?? throw new CommandException($"no visible {typeof(T).Name} named {name}");
         }
 
+        /// <summary>A view with no name, as KIND#N: the N-th (from 0; "#0" may be left out) visible unnamed view of that kind.</summary>
+        static Element Unnamed(IEnumerable<Element> views, string target)
+        {
+            var m = Regex.Match(target, @"^(\w+)(?:#(\d+))?$");
+            return m.Success ? views.Where(v => Name(v) == null && Kind(v) == m.Groups[1].Value).ElementAtOrDefault(m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0) : null;
+        }
+
         static string TextOf(Element e) => e switch { Label l => l.Text ?? l.FormattedText?.ToString(), Button b => b.Text, _ => null };
 
         static void Tap(string target)
@@ -211,7 +218,7 @@ namespace PhoneHost
                 ((IMenuItemController)toolbarItem).Activate();
                 return;
             }
-            view ??= views.FirstOrDefault(v => TextOf(v) == target) ?? throw new CommandException($"nothing visible named or showing {target}");
+            view ??= views.FirstOrDefault(v => TextOf(v) == target) ?? Unnamed(views, target) ?? throw new CommandException($"nothing visible named or showing {target}");
             for (Element e = view; e != null && !(e is Page); e = e.Parent)
             {
                 if (e is VisualElement ve && !ve.IsEnabled)
@@ -236,7 +243,7 @@ namespace PhoneHost
             return parts;
         }
 
-        const string Usage = "show | tap NAME|TEXT | type NAME TEXT | pick NAME INDEX | date NAME yyyy-MM-dd | time NAME HH:mm | toggle NAME | select LIST ROW | refresh LIST | answer BUTTON | back | outside | touch CANVAS X Y | shot CANVAS FILE.png | wait MS | quit";
+        const string Usage = "show | tap NAME|TEXT|KIND#N | type NAME|KIND#N TEXT | pick NAME INDEX | date NAME yyyy-MM-dd | time NAME HH:mm | toggle NAME | select LIST ROW | refresh LIST | answer BUTTON | back | outside | touch CANVAS X Y | shot CANVAS FILE.png | wait MS | open PAGE [GUION.PATH] | quit";
 
         static void Command(string line)
         {
@@ -249,7 +256,7 @@ namespace PhoneHost
                 case "type":
                     a = line.Split(' ', 3);
                     if (a.Length < 2) throw new CommandException("usage: type NAME TEXT");
-                    var view = Visible(Leaf(TopRoot())).OfType<InputView>().FirstOrDefault(v => Name(v) == a[1])
+                    var view = Visible(Leaf(TopRoot())).OfType<InputView>().FirstOrDefault(v => Name(v) == a[1]) ?? Unnamed(Visible(Leaf(TopRoot())), a[1]) as InputView
                         ?? throw new CommandException($"no visible Entry or Editor named {a[1]}");
                     if (!view.IsEnabled || view.IsReadOnly) throw new CommandException($"{a[1]} is disabled");
                     view.Text = a.Length > 2 ? a[2] : "";
@@ -307,9 +314,29 @@ namespace PhoneHost
                         File.WriteAllBytes(a[2], png.ToArray());
                     Say($"shot: {a[2]} {image.Width}x{image.Height}");
                     break;
+                case "open": Open(Args(line, 2)); break;
                 case "wait": Settle(int.Parse(Args(line, 2)[1], CultureInfo.InvariantCulture)); break;
                 default: throw new CommandException("unknown command; commands: " + Usage);
             }
+        }
+
+        /// <summary>
+        /// Creates a page of GarvaNia.Views by reflection and pushes it on the app's navigation, for
+        /// the screens that no route reaches. An argument is a property path of GlobalVars.Guion
+        /// (e.g. SubGuion.Regimen.Acciones), or the text itself for a string or number parameter.
+        /// </summary>
+        static void Open(string[] a)
+        {
+            var type = typeof(GarvaNia.App).Assembly.GetType("GarvaNia.Views." + a[1]);
+            if (type == null || !typeof(Page).IsAssignableFrom(type)) throw new CommandException($"no page GarvaNia.Views.{a[1]}");
+            string[] args = a.Length > 2 ? a[2].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            var ctor = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Length == args.Length)
+                ?? throw new CommandException($"{a[1]} has no constructor of {args.Length} arguments");
+            var values = ctor.GetParameters().Select((p, i) => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive
+                ? Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)
+                : args[i].Split('.').Aggregate((object)GarvaNia.GlobalVars.Guion, (o, n) => o?.GetType().GetProperty(n)?.GetValue(o)
+                    ?? throw new CommandException($"GlobalVars.Guion has nothing at {args[i]}"))).ToArray();
+            Watch(Leaf(app.MainPage).Navigation.PushAsync((Page)ctor.Invoke(values)));
         }
 
         static void Answer(string button)
