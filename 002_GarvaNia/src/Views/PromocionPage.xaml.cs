@@ -85,7 +85,7 @@ namespace GarvaNia.Views
             lstNews.SelectedItem = null;
 
             string answerYes = AppLocation.GetTextLocation(TextLocationID.Promocion_Oferta_Si);
-            var ready = await DisplayAlert(null, item.Guion_Accion.TextoConfirmacion.ESP, answerYes, AppLocation.GetTextLocation(TextLocationID.Promocion_Oferta_No));
+            var ready = await DisplayAlert(null, item.Guion_Accion.TextoConfirmacion.GetText(GlobalVars.Configuracion.IdiomaInt), answerYes, AppLocation.GetTextLocation(TextLocationID.Promocion_Oferta_No));
 
             if (ready)
             {
@@ -96,7 +96,7 @@ namespace GarvaNia.Views
                     await Tools.SendEmail(item.Guion_Accion.AsuntoEmail,
                                   GlobalVars.GetTextToSendData(GlobalVars.User,true) + "<br/>" + item.Guion_Accion.AsuntoEmail, item.Guion_Accion.Email);
                 }
-                await DisplayAlert(null, item.Guion_Accion.TextoGracias.ESP, "OK");
+                await DisplayAlert(null, item.Guion_Accion.TextoGracias.GetText(GlobalVars.Configuracion.IdiomaInt), "OK");
                 // The page is left only after the thanks alert is dismissed.
                 await Navigation.PopAsync();
             }
