@@ -251,10 +251,6 @@ namespace GarvaNia.Views
             this.comprobarValidatedEnAppearing = true;
             await this.Navigation.PushAsync(new UserValidationPage());
             ctProgress.IsVisible = false;
-            if (GlobalVars.User.Identified())
-            {
-                await this.Navigation.PopAsync(); 
-            }
 
 
         }
@@ -275,6 +271,7 @@ namespace GarvaNia.Views
 
         private void UpdateScale()
         {
+            GlobalVars.Configuracion.ScaleText = Math.Round(GlobalVars.Configuracion.ScaleText, 1);
             UpdateFont();
             GlobalVars.SaveConfiguration();
         }
