@@ -31,8 +31,11 @@ namespace GarvaNia.Tests.Jobs
 
             using (var phone = new Phone(data))
             {
-                Assert.Contains("[", phone.Screen);
-                Assert.DoesNotContain("FirstTimeHotelPage", phone.Screen);
+                Assert.Contains("[FechasEstanciaPopup]", phone.Screen);
+                var screen = phone.Do("tap BtOk");
+                Assert.Contains("[MainPage]", screen);
+                Assert.Contains("Label TxHotel: Hotel Sol Demo", screen);
+                Assert.Contains("Label EtNombre: Name:", screen);
             }
         }
     }
