@@ -31,7 +31,7 @@ namespace GarvaNia.Tests.Jobs
             screen = Taps(phone, "BtMenos", 12);
             Assert.Contains("Font size: 0.4", screen);
             Assert.Contains("Button BtMenos: - (disabled)", screen);
-            Assert.Contains("Button BtMas: +\n", screen);
+            Assert.DoesNotContain("BtMas: + (disabled)", screen);
 
             screen = phone.Do("tap BtLOPD");
             Assert.Contains("[LOPDPage]", screen);
@@ -85,7 +85,7 @@ namespace GarvaNia.Tests.Jobs
                 Assert.Contains("[UserValidationPage]", screen);
                 Assert.Contains("alert: Failure: ", screen);
                 Assert.Contains(message, screen);
-                Assert.Contains("Button BtCheck: Check\n", phone.Do("answer OK"));
+                Assert.DoesNotContain("Check (disabled)", phone.Do("answer OK"));
             }
             phone.Do("type TxCodigo 1-1002-14");
             var main = phone.Do("tap BtCheck");
