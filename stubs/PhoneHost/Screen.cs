@@ -197,13 +197,23 @@ namespace PhoneHost
                 ?? throw new CommandException($"no visible {typeof(T).Name} named {name}");
         }
 
-        static string TextOf(Element e) => e switch { Label l => l.Text ?? l.FormattedText?.ToString(), Button b => b.Text, _ => null };
+        static string TextOf(Element e) => e switch { Label l => l.Text ?? l.FormattedText?.ToString(), Button b => b.Text, Image i => Source(i.Source), _ => null };
 
         static void Tap(string target)
         {
             var toolbarItem = Toolbar().FirstOrDefault(t => t.StyleId == target) ?? Toolbar().FirstOrDefault(t => t.Text == target);
-            var views = Visible(Leaf(TopRoot())).ToList();
+            // A list's rows are tapped inside too, as a finger reaches a row's image or button.
+            var views = Visible(Leaf(TopRoot())).SelectMany(v => new[] { v }.Concat(v is ListView list
+                ? Rows(list).Select(r => r.cell).OfType<ViewCell>().Where(c => c.View != null).SelectMany(c => Visible(c.View))
+                : Enumerable.Empty<Element>())).ToList();
             var view = views.FirstOrDefault(v => Name(v) == target);
+            var numbered = Regex.Match(target, @"^(.+)#([1-9][0-9]*)$");
+            if (view == null && toolbarItem == null && numbered.Success && !views.Any(v => TextOf(v) == target))
+            {
+                // NAME|TEXT#N: the Nth of the views named or showing it, in screen order.
+                target = numbered.Groups[1].Value;
+                view = views.Where(v => Name(v) == target || TextOf(v) == target).ElementAtOrDefault(int.Parse(numbered.Groups[2].Value) - 1);
+            }
             if (view == null && toolbarItem != null)
             {
                 if (!toolbarItem.IsEnabled)
@@ -236,7 +246,7 @@ namespace PhoneHost
             return parts;
         }
 
-        const string Usage = "show | tap NAME|TEXT | type NAME TEXT | pick NAME INDEX | date NAME yyyy-MM-dd | time NAME HH:mm | toggle NAME | select LIST ROW | refresh LIST | answer BUTTON | back | outside | touch CANVAS X Y | shot CANVAS FILE.png | wait MS | quit";
+        const string Usage = "show | tap NAME|TEXT[#N] | type NAME TEXT | pick NAME INDEX | date NAME yyyy-MM-dd | time NAME HH:mm | toggle NAME | select LIST ROW | refresh LIST | answer BUTTON | back | outside | touch CANVAS X Y | shot CANVAS FILE.png | wait MS | quit";
 
         static void Command(string line)
         {

@@ -64,7 +64,9 @@ namespace SkiaSharp.Views.Forms
 
         public void InvalidateSurface()
         {
-            int width = (int)Math.Round(Width), height = (int)Math.Round(Height);
+            // Like the package's view (IgnorePixelScaling false), the surface is in pixels.
+            double scale = Device.Info.ScalingFactor;
+            int width = (int)Math.Round(Width * scale), height = (int)Math.Round(Height * scale);
             if (width <= 0 || height <= 0)
                 return;
             var info = new SKImageInfo(width, height);
@@ -77,13 +79,15 @@ namespace SkiaSharp.Views.Forms
         }
 
         /// <summary>
-        /// A touch as the renderer delivers it; nothing arrives unless EnableTouchEvents is set.
+        /// A touch as the renderer delivers it, at a point in the view's units given in pixels;
+        /// nothing arrives unless EnableTouchEvents is set.
         /// </summary>
         public bool SendTouch(SKTouchAction action, SKPoint location)
         {
             if (!EnableTouchEvents)
                 return false;
-            var args = new SKTouchEventArgs(0, action, location, action != SKTouchAction.Released);
+            float scale = (float)Device.Info.ScalingFactor;
+            var args = new SKTouchEventArgs(0, action, new SKPoint(location.X * scale, location.Y * scale), action != SKTouchAction.Released);
             Touch?.Invoke(this, args);
             return args.Handled;
         }
