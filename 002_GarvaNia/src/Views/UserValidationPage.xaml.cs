@@ -128,6 +128,8 @@ namespace GarvaNia.Views
                 NorviDex.Usuario usuarioMasAntiguo = new Usuario();
                 GlobalVars.User = hu.Usuario;
                 GlobalVars.SaveUser();
+                // The agenda kept for the previous booking (or for none) is not this booking's.
+                GlobalVars.RemoveKey(TheKeys.KEYEVENTOS);
                 GlobalVars.AddUsoApp("*UserValidation", false);
                 Navigation.RemovePage(this);
             }
