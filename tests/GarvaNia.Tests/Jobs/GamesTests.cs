@@ -12,7 +12,7 @@ namespace GarvaNia.Tests.Jobs
     public class GamesTests
     {
         /// <summary>A new install with hotel 2, whose games icon is open, at MainPage.</summary>
-        internal static Phone Hotel2()
+        static Phone Hotel2()
         {
             var phone = new Phone();
             foreach (var command in new[] { "select lstHoteles 1", "tap ImgIngles", "tap BtCheck", "tap BtCheck", "answer OK", "answer OK", "tap BtOk" })
