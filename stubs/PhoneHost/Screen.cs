@@ -204,13 +204,23 @@ namespace PhoneHost
             return m.Success ? views.Where(v => Name(v) == null && Kind(v) == m.Groups[1].Value).ElementAtOrDefault(m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0) : null;
         }
 
-        static string TextOf(Element e) => e switch { Label l => l.Text ?? l.FormattedText?.ToString(), Button b => b.Text, _ => null };
+        static string TextOf(Element e) => e switch { Label l => l.Text ?? l.FormattedText?.ToString(), Button b => b.Text, Image i => Source(i.Source), _ => null };
 
         static void Tap(string target)
         {
             var toolbarItem = Toolbar().FirstOrDefault(t => t.StyleId == target) ?? Toolbar().FirstOrDefault(t => t.Text == target);
-            var views = Visible(Leaf(TopRoot())).ToList();
+            // A list's rows are tapped inside too, as a finger reaches a row's image or button.
+            var views = Visible(Leaf(TopRoot())).SelectMany(v => new[] { v }.Concat(v is ListView list
+                ? Rows(list).Select(r => r.cell).OfType<ViewCell>().Where(c => c.View != null).SelectMany(c => Visible(c.View))
+                : Enumerable.Empty<Element>())).ToList();
             var view = views.FirstOrDefault(v => Name(v) == target);
+            var numbered = Regex.Match(target, @"^(.+)#([1-9][0-9]*)$");
+            if (view == null && toolbarItem == null && numbered.Success && !views.Any(v => TextOf(v) == target))
+            {
+                // NAME|TEXT#N: the Nth of the views named or showing it, in screen order.
+                string shown = numbered.Groups[1].Value;
+                view = views.Where(v => Name(v) == shown || TextOf(v) == shown).ElementAtOrDefault(int.Parse(numbered.Groups[2].Value) - 1);
+            }
             if (view == null && toolbarItem != null)
             {
                 if (!toolbarItem.IsEnabled)
@@ -243,7 +253,7 @@ namespace PhoneHost
             return parts;
         }
 
-        const string Usage = "show | tap NAME|TEXT|KIND#N | type NAME|KIND#N TEXT | pick NAME INDEX | date NAME yyyy-MM-dd | time NAME HH:mm | toggle NAME | select LIST ROW | refresh LIST | answer BUTTON | back | outside | touch CANVAS X Y | shot CANVAS FILE.png | wait MS | open PAGE [GUION.PATH] | quit";
+        const string Usage = "show | tap NAME|TEXT[#N]|KIND#N | type NAME|KIND#N TEXT | pick NAME INDEX | date NAME yyyy-MM-dd | time NAME HH:mm | toggle NAME | select LIST ROW | refresh LIST | answer BUTTON | back | outside | touch CANVAS X Y | shot CANVAS FILE.png | wait MS | open PAGE [GUION.PATH] | quit";
 
         static void Command(string line)
         {
