@@ -203,6 +203,7 @@ namespace Xamarin.Essentials
     public static class Browser
     {
         public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri), BrowserLaunchMode.SystemPreferred);
+        public static Task OpenAsync(string uri, BrowserLaunchMode launchMode) => OpenAsync(new Uri(uri), launchMode);
         public static Task OpenAsync(Uri uri, BrowserLaunchMode launchMode) => DeviceStandIn.Raise($"browser {launchMode} {uri.AbsoluteUri}");
     }
 
