@@ -179,6 +179,9 @@ namespace GarvaNia.Models
             if (SoloEstosDias == string.Empty)
                 SoloEstosDias = null;
 
+            if (Web == string.Empty)
+                Web = null;
+
             if (Texto.Length > 150)
                 TextoLimitado = Texto.Substring(0, 150) + "...";
             else
