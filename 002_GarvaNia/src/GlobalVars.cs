@@ -436,8 +436,8 @@ namespace GarvaNia
         }
 
         /// <summary>
-        /// Every branch returns true, so a reload is always requested whatever
-        /// HorasEntreRecargaTexto says.
+        /// A reload is requested once HorasEntreRecargaTexto hours have passed since the last
+        /// download, or when no script is loaded.
         /// </summary>
         public static bool ComprobarSiHayQueRecargar()
         {
@@ -449,7 +449,7 @@ namespace GarvaNia
                 {
                     return true;
                 }
-                return true;
+                return false;
             }
             return true;
         }
