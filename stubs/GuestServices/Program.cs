@@ -172,7 +172,7 @@ namespace GuestServices
                         var b = FindBooking(Part(p, 0), Part(p, 1));
                         if (b == null) return "The booking " + Part(p, 1) + " was not found";
                         if (string.IsNullOrWhiteSpace(body)) return "No event";
-                        // EventosAdd is not among the shared models: fields named as in Eventos are taken.
+                        // EventosAdd's fields are named as in Eventos, so the body is read as an Eventos (Estado 0: Pendiente).
                         var e = JObject.Parse(body).ToObject<Eventos>();
                         e.GUIDReservaGarvaNia = Guid.NewGuid().ToString();
                         if (e.FechaHora == default) e.FechaHora = DateTime.Now;

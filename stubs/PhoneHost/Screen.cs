@@ -92,7 +92,7 @@ namespace PhoneHost
                     };
                 case ListView lv: return Rows(lv).Count(r => r.cell != null) + " rows";
                 case SKCanvasView c: return $"{c.Width:0}x{c.Height:0}";
-                case Syncfusion.SfPdfViewer.XForms.SfPdfViewer pdf: return pdf.IsDocumentLoaded ? $"{pdf.PageCount} pages" : "no document";
+                case Syncfusion.SfPdfViewer.XForms.SfPdfViewer pdf: return (pdf.IsLicensed ? "" : "unlicensed, ") + (pdf.IsDocumentLoaded ? $"{pdf.PageCount} pages" : "no document");
             }
             return Name(e) != null || Tappable(e) ? (Tappable(e) ? "(tap)" : "") : null;
         }

@@ -8,7 +8,7 @@ using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Animations
 {
-    public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom }
+    public enum MoveAnimationOptions { Center }
 
     public class ScaleAnimation
     {
@@ -86,7 +86,7 @@ namespace Rg.Plugins.Popup.Services
 
         readonly List<PopupPage> popupStack = new List<PopupPage>();
 
-        public IReadOnlyList<PopupPage> PopupStack => popupStack;
+        internal IReadOnlyList<PopupPage> PopupStack => popupStack;
 
         static INavigation Navigation => Application.Current.MainPage.Navigation;
 
@@ -116,9 +116,6 @@ namespace Rg.Plugins.Popup.Extensions
 
     public static class NavigationExtension
     {
-        public static Task PushPopupAsync(this INavigation sender, PopupPage page, bool animate = true)
-            => PopupNavigation.Instance.PushAsync(page, animate);
-
         public static Task PopPopupAsync(this INavigation sender, bool animate = true)
             => PopupNavigation.Instance.PopAsync(animate);
     }

@@ -33,7 +33,7 @@ namespace Xamarin.Essentials
         public static string PackageName => DeviceStandIn.PackageName;
     }
 
-    public enum DeviceType { Unknown = 0, Physical = 1, Virtual = 2 }
+    public enum DeviceType { Virtual = 2 }
 
     public readonly struct DevicePlatform : IEquatable<DevicePlatform>
     {
@@ -41,39 +41,21 @@ namespace Xamarin.Essentials
         DevicePlatform(string name) => this.name = name;
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-        public static DevicePlatform macOS { get; } = new DevicePlatform("macOS");
-        public static DevicePlatform tvOS { get; } = new DevicePlatform("tvOS");
-        public static DevicePlatform Tizen { get; } = new DevicePlatform("Tizen");
-        public static DevicePlatform UWP { get; } = new DevicePlatform("UWP");
-        public static DevicePlatform watchOS { get; } = new DevicePlatform("watchOS");
-        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
         public static DevicePlatform Create(string devicePlatform) => new DevicePlatform(devicePlatform);
-        public bool Equals(DevicePlatform other) => Equals(other.name);
-        internal bool Equals(string other) => string.Equals(name ?? "Unknown", other ?? "Unknown", StringComparison.Ordinal);
+        public bool Equals(DevicePlatform other) => name == other.name;
         public override bool Equals(object obj) => obj is DevicePlatform p && Equals(p);
-        public override int GetHashCode() => (name ?? "Unknown").GetHashCode();
-        public override string ToString() => name ?? "Unknown";
+        public override int GetHashCode() => name.GetHashCode();
+        public override string ToString() => name;
         public static bool operator ==(DevicePlatform left, DevicePlatform right) => left.Equals(right);
         public static bool operator !=(DevicePlatform left, DevicePlatform right) => !left.Equals(right);
     }
 
-    public readonly struct DeviceIdiom : IEquatable<DeviceIdiom>
+    public readonly struct DeviceIdiom
     {
         readonly string name;
         DeviceIdiom(string name) => this.name = name;
         public static DeviceIdiom Phone { get; } = new DeviceIdiom("Phone");
-        public static DeviceIdiom Tablet { get; } = new DeviceIdiom("Tablet");
-        public static DeviceIdiom Desktop { get; } = new DeviceIdiom("Desktop");
-        public static DeviceIdiom TV { get; } = new DeviceIdiom("TV");
-        public static DeviceIdiom Watch { get; } = new DeviceIdiom("Watch");
-        public static DeviceIdiom Unknown { get; } = new DeviceIdiom("Unknown");
-        public static DeviceIdiom Create(string deviceIdiom) => new DeviceIdiom(deviceIdiom);
-        public bool Equals(DeviceIdiom other) => string.Equals(ToString(), other.ToString(), StringComparison.Ordinal);
-        public override bool Equals(object obj) => obj is DeviceIdiom i && Equals(i);
-        public override int GetHashCode() => ToString().GetHashCode();
-        public override string ToString() => name ?? "Unknown";
-        public static bool operator ==(DeviceIdiom left, DeviceIdiom right) => left.Equals(right);
-        public static bool operator !=(DeviceIdiom left, DeviceIdiom right) => !left.Equals(right);
+        public override string ToString() => name;
     }
 
     public static class DeviceInfo
@@ -87,23 +69,19 @@ namespace Xamarin.Essentials
         public static DeviceType DeviceType => DeviceType.Virtual;
     }
 
-    public enum DisplayOrientation { Unknown = 0, Portrait = 1, Landscape = 2 }
+    public enum DisplayOrientation { Portrait = 1 }
 
-    public enum DisplayRotation { Unknown = 0, Rotation0 = 1, Rotation90 = 2, Rotation180 = 3, Rotation270 = 4 }
+    public enum DisplayRotation { Rotation0 = 1 }
 
-    public readonly struct DisplayInfo : IEquatable<DisplayInfo>
+    public readonly struct DisplayInfo
     {
         public DisplayInfo(double width, double height, double density, DisplayOrientation orientation, DisplayRotation rotation)
-            : this(width, height, density, orientation, rotation, 60) { }
-
-        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation, DisplayRotation rotation, float rate)
         {
             Width = width;
             Height = height;
             Density = density;
             Orientation = orientation;
             Rotation = rotation;
-            RefreshRate = rate;
         }
 
         public double Width { get; }
@@ -111,14 +89,6 @@ namespace Xamarin.Essentials
         public double Density { get; }
         public DisplayOrientation Orientation { get; }
         public DisplayRotation Rotation { get; }
-        public float RefreshRate { get; }
-        public bool Equals(DisplayInfo other) => Width == other.Width && Height == other.Height && Density == other.Density
-            && Orientation == other.Orientation && Rotation == other.Rotation && RefreshRate == other.RefreshRate;
-        public override bool Equals(object obj) => obj is DisplayInfo d && Equals(d);
-        public override int GetHashCode() => (Width, Height, Density, Orientation, Rotation, RefreshRate).GetHashCode();
-        public override string ToString() => $"Height: {Height}, Width: {Width}, Density: {Density}, Orientation: {Orientation}, Rotation: {Rotation}, RefreshRate: {RefreshRate}";
-        public static bool operator ==(DisplayInfo left, DisplayInfo right) => left.Equals(right);
-        public static bool operator !=(DisplayInfo left, DisplayInfo right) => !left.Equals(right);
     }
 
     public static class DeviceDisplay
@@ -127,9 +97,9 @@ namespace Xamarin.Essentials
         public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 1920, 3, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
     }
 
-    public enum NetworkAccess { Unknown = 0, None = 1, Local = 2, ConstrainedInternet = 3, Internet = 4 }
+    public enum NetworkAccess { Internet = 4 }
 
-    public enum ConnectionProfile { Unknown = 0, Bluetooth = 1, Cellular = 2, Ethernet = 3, WiFi = 4 }
+    public enum ConnectionProfile { WiFi = 4 }
 
     public static class Connectivity
     {
@@ -198,7 +168,7 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum BrowserLaunchMode { SystemPreferred = 0, External = 1 }
+    public enum BrowserLaunchMode { SystemPreferred = 0 }
 
     public static class Browser
     {
@@ -212,18 +182,17 @@ namespace Xamarin.Essentials
         public static Task OpenAsync(Uri uri) => DeviceStandIn.Raise($"launcher {uri.AbsoluteUri}");
     }
 
-    public enum NavigationMode { None = 0, Default = 1, Bicycling = 2, Driving = 3, Transit = 4, Walking = 5 }
+    public enum NavigationMode { None = 0 }
 
     public class MapLaunchOptions
     {
         public NavigationMode NavigationMode { get; set; }
-        public string Name { get; set; }
     }
 
     public static class Map
     {
         public static Task OpenAsync(Location location, MapLaunchOptions options)
-            => DeviceStandIn.Raise($"map {location} navigation={options?.NavigationMode ?? NavigationMode.None} name={options?.Name}");
+            => DeviceStandIn.Raise($"map {location} navigation={options?.NavigationMode ?? NavigationMode.None}");
     }
 
     public static class PhoneDialer
@@ -235,7 +204,7 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum EmailBodyFormat { PlainText = 0, Html = 1 }
+    public enum EmailBodyFormat { Html = 1 }
 
     public class EmailMessage
     {
@@ -251,24 +220,20 @@ namespace Xamarin.Essentials
             => DeviceStandIn.Raise($"email to={string.Join(";", message?.To ?? new List<string>())} subject={message?.Subject} format={message?.BodyFormat} body={message?.Body?.Replace("\r", "").Replace("\n", " ")}");
     }
 
-    public enum DistanceUnits { Kilometers = 0, Miles = 1 }
+    public enum DistanceUnits { Kilometers = 0 }
 
     public class Location
     {
-        public Location() { }
-
         public Location(double latitude, double longitude)
         {
             Latitude = latitude;
             Longitude = longitude;
-            Timestamp = DateTimeOffset.UtcNow;
         }
 
-        public DateTimeOffset Timestamp { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
 
-        /// <summary>Great-circle (haversine) distance on a sphere of the Earth's mean radius.</summary>
+        /// <summary>Great-circle (haversine) distance in kilometres on a sphere of the Earth's mean radius.</summary>
         public static double CalculateDistance(Location locationStart, Location locationEnd, DistanceUnits units)
         {
             double Rad(double degrees) => degrees * Math.PI / 180;
@@ -276,26 +241,19 @@ namespace Xamarin.Essentials
             double dLon = Rad(locationEnd.Longitude - locationStart.Longitude);
             double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2)
                 + Math.Cos(Rad(locationStart.Latitude)) * Math.Cos(Rad(locationEnd.Latitude)) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
-            double km = 6371 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
-            return units == DistanceUnits.Miles ? km * 0.621371192 : km;
+            return 6371 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
         public override string ToString()
             => FormattableString.Invariant($"Latitude: {Latitude}, Longitude: {Longitude}");
     }
 
-    public enum GeolocationAccuracy { Default = 0, Lowest = 1, Low = 2, Medium = 3, High = 4, Best = 5 }
+    public enum GeolocationAccuracy { Medium = 3 }
 
+    /// <summary>The host's position needs no accuracy or time-out.</summary>
     public class GeolocationRequest
     {
-        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout)
-        {
-            DesiredAccuracy = accuracy;
-            Timeout = timeout;
-        }
-
-        public TimeSpan Timeout { get; set; }
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) { }
     }
 
     public static class Geolocation
@@ -309,13 +267,9 @@ namespace Xamarin.Essentials
 
     public class FeatureNotSupportedException : NotSupportedException
     {
-        public FeatureNotSupportedException() { }
-        public FeatureNotSupportedException(string message) : base(message) { }
-        public FeatureNotSupportedException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public class PermissionException : UnauthorizedAccessException
     {
-        public PermissionException(string message) : base(message) { }
     }
 }

@@ -1,3 +1,4 @@
+using Syncfusion.SfPdfViewer.XForms;
 using NorviDex;
 using System;
 using System.Collections.Generic;
@@ -175,12 +176,6 @@ namespace GarvaNia.Models
         {
             if (PathImagen == string.Empty)
                 PathImagen = null;
-
-            if (SoloEstosDias == string.Empty)
-                SoloEstosDias = null;
-
-            if (Web == string.Empty)
-                Web = null;
 
             if (Texto.Length > 150)
                 TextoLimitado = Texto.Substring(0, 150) + "...";

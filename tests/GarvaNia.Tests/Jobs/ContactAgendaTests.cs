@@ -58,24 +58,19 @@ namespace GarvaNia.Tests.Jobs
             Assert.Equal(("4", "EventoInfo.png"), Evento(screen, "Salida tardia hasta las 14:00"));
             Assert.DoesNotContain("action sheet", phone.Do("select lstEventos 4"));
 
-            // Pending on fresh servers; a run before has already cancelled and used them.
+            // Pending on the fresh servers that the README's test command starts.
             var (cena, estado) = Evento(screen, "Cena tematica");
-            if (estado == "EventoPendiente.png")
-            {
-                Assert.Contains("buttons: Cancel this booking | Go back", phone.Do("select lstEventos " + cena));
-                Assert.Contains("alert: Cena tematica: ", phone.Do("answer Cancel this booking"));
-                Assert.Equal("EventoPendiente.png", Evento(phone.Do("answer No"), "Cena tematica").icono);
-                phone.Do("select lstEventos " + cena);
-                phone.Do("answer Cancel this booking");
-                Assert.Equal("EventoCancel.png", Evento(phone.Do("answer Yes"), "Cena tematica").icono);
-            }
             var (masaje, usado) = Evento(screen, "Masaje 30 min");
-            if (usado == "EventoPendiente.png")
-            {
-                Assert.Contains("buttons: Cancel this booking | Use now | Go back", phone.Do("select lstEventos " + masaje));
-                Assert.Contains("you will not be able to use it again", phone.Do("answer Use now"));
-                Assert.Equal("EventoVisto.png", Evento(phone.Do("answer Yes"), "Masaje 30 min").icono);
-            }
+            Assert.Equal(("EventoPendiente.png", "EventoPendiente.png"), (estado, usado));
+            Assert.Contains("buttons: Cancel this booking | Go back", phone.Do("select lstEventos " + cena));
+            Assert.Contains("alert: Cena tematica: ", phone.Do("answer Cancel this booking"));
+            Assert.Equal("EventoPendiente.png", Evento(phone.Do("answer No"), "Cena tematica").icono);
+            phone.Do("select lstEventos " + cena);
+            phone.Do("answer Cancel this booking");
+            Assert.Equal("EventoCancel.png", Evento(phone.Do("answer Yes"), "Cena tematica").icono);
+            Assert.Contains("buttons: Cancel this booking | Use now | Go back", phone.Do("select lstEventos " + masaje));
+            Assert.Contains("you will not be able to use it again", phone.Do("answer Use now"));
+            Assert.Equal("EventoVisto.png", Evento(phone.Do("answer Yes"), "Masaje 30 min").icono);
 
             // The hotel keeps the new states: another phone with the booking shows them.
             using var other = AtMain();

@@ -66,7 +66,7 @@ namespace GarvaNia.Tests.Jobs
             Assert.Contains("device: browser SystemPreferred http://127.0.0.1:10000/devstoreaccount1/hotel1/LOPD/LOPD_ING.html", p.Do("tap Icon44"));
             var s = p.Do("tap Icon42");
             Assert.Contains("[PdfViewerPage]", s);
-            Assert.Contains("SfPdfViewer pdfViewer: 1 pages", s);
+            Assert.Contains("SfPdfViewer pdfViewer: unlicensed, 1 pages", s);
         }
 
         [Fact]
