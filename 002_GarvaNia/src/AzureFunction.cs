@@ -383,7 +383,7 @@ namespace GarvaNia
                 //you can add addtional headers to your post here
                 var content = new StringContent(postBody, System.Text.Encoding.UTF8, "application/json");
                 using (HttpClient client = new HttpClient())
-                using (HttpResponseMessage response = client.PostAsync(uriPath, content).Result)
+                using (HttpResponseMessage response = await client.PostAsync(uriPath, content))
                 using (HttpContent respContent = response.Content)
                 {
                     string result = await respContent.ReadAsStringAsync();

@@ -47,11 +47,12 @@ namespace GarvaNia
             // listing is collected.
             do
             {
-                var response = await container.ListBlobsSegmentedAsync(continueToken);
+                // A flat listing gives the blobs under every folder, and no directory entries.
+                var response = await container.ListBlobsSegmentedAsync(null, true, BlobListingDetails.None, null, continueToken, null, null);
                 if (response.Results.Count() > 0)
                 {
-                    // Every listed item must be a block blob. A page blob, an append blob or a
-                    // virtual directory entry makes Cast throw InvalidCastException.
+                    // Every listed item must be a block blob. A page blob or an append blob makes
+                    // Cast throw InvalidCastException.
                     IEnumerable<string> uris = response.Results.Cast<CloudBlockBlob>().Select(b => b.Name);
 
                     allBlobsList.AddRange(uris);
@@ -72,13 +73,20 @@ namespace GarvaNia
             BlobContinuationToken continueToken = null;
 
             var response = await container.ListBlobsSegmentedAsync(continueToken);
+            // Every segment is read, until the continuation token is null.
+            var results = response.Results.ToList();
+            while (response.ContinuationToken != null)
+            {
+                response = await container.ListBlobsSegmentedAsync(response.ContinuationToken);
+                results.AddRange(response.Results);
+            }
             // An empty listing returns null rather than an empty sequence. Items that are not
             // block blobs are skipped without error.
-            if (response.Results.Count() > 0)
+            if (results.Count() > 0)
             {
                 List<File> listOfFile = new List<File>();
 
-                foreach (var result in response.Results)
+                foreach (var result in results)
                 {
                     var resultBlock = result as CloudBlockBlob;
                     if (resultBlock != null)

@@ -172,9 +172,8 @@ namespace GarvaNia
       Regimen = new Guion_Regimen();
       Regimen.Test();
       TiposHab = new Guion_TiposHab();
-      // The sample fills the local g, while TiposHab keeps the empty instance with Acciones still
-      // null.
-      Guion_TiposHab g = new Guion_TiposHab();
+      // g is TiposHab itself, so the sample fills its Acciones.
+      Guion_TiposHab g = TiposHab;
       g.Test();
     }
   }

@@ -72,6 +72,13 @@ namespace GarvaNia.Tests
             return phone;
         }
 
+        /// <summary>The stored value of key, in the data of a phone that has quit, made text that is no JSON.</summary>
+        public static void Spoil(string data, string key)
+        {
+            string file = Path.Combine(data, "properties.xml");
+            File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(file), $"(<Key>{key}</Key><Value[^>]*>)[^<]*", "$1{"));
+        }
+
         public void Dispose()
         {
             try

@@ -101,7 +101,7 @@ namespace Sudoku
       
         /// <summary>
         /// All flags are cleared before any pass, because each pass only sets them. A cell ends up
-        /// marked if any block or line pass finds a match.
+        /// marked if any block or line pass finds a match; empty cells (0) never match.
         /// </summary>
         public void CheckCollide()
         {
@@ -124,7 +124,7 @@ namespace Sudoku
                     for (int row2 = row + 1; row2 < 9; row2++)
                     {
                         var cellCol = GetCellFromXY(row2, col);
-                        if (cellSource.NumberToShow == cellCol.NumberToShow)
+                        if (cellSource.NumberToShow != 0 && cellSource.NumberToShow == cellCol.NumberToShow)
                         {
                             cellSource.Collide = cellCol.Collide = true;
                         }
@@ -142,7 +142,7 @@ namespace Sudoku
                     for (int col2 = col + 1; col2 < 9; col2++)
                     {
                         var cellCol = GetCellFromXY(row, col2);
-                        if (cellSource.NumberToShow == cellCol.NumberToShow)
+                        if (cellSource.NumberToShow != 0 && cellSource.NumberToShow == cellCol.NumberToShow)
                         {
                             cellSource.Collide = cellCol.Collide = true;
                         }

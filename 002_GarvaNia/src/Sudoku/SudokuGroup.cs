@@ -78,7 +78,8 @@ namespace Sudoku
                 for (int j = i + 1; j < 9; j++)
                 {
                     var cellCol = Cells[j];
-                    if (cellSource.NumberToShow == cellCol.NumberToShow)
+                    // Empty cells (0) never collide.
+                    if (cellSource.NumberToShow != 0 && cellSource.NumberToShow == cellCol.NumberToShow)
                     {
                         cellSource.Collide = cellCol.Collide = true;
                     }

@@ -462,9 +462,7 @@ namespace GarvaNia.Views
       async void Transmitir(DateTime horaLlegada)
       {
          await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new TransmitiendoPopup(AppLocation.GetTextLocation(TextLocationID.Transmitiendo)));
-         // SendCardex waits for the post with .Result, so it runs off the UI thread to keep the
-         // popup drawn.
-         bool ok = await System.Threading.Tasks.Task.Run(() => AzureFunction.SendCardex(GlobalVars.Hotel.LocalizadorInternoHotel, GlobalVars.User.IDReserva, horaLlegada, paxes));
+         bool ok = await AzureFunction.SendCardex(GlobalVars.Hotel.LocalizadorInternoHotel, GlobalVars.User.IDReserva, horaLlegada, paxes);
          await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
          if (ok)
          {

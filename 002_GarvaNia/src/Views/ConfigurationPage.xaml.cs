@@ -11,6 +11,7 @@ namespace GarvaNia.Views
     public partial class ConfigurationPage : ContentPage
     {
         bool comprobarValidatedEnAppearing = false;
+        NorviDex.Usuario usuarioAlCargar;
         public FontSizeProvider FontSizeProvider => GlobalVars.FontSizeProvider;
 
         public ConfigurationPage()
@@ -246,9 +247,10 @@ namespace GarvaNia.Views
 
         private async void BtCargarUser_Clicked(object sender, EventArgs e)
         {
-            // This flag makes ContentPage_Appearing pop this page once the guest is identified,
-            // after returning from UserValidationPage.
+            // This flag makes ContentPage_Appearing pop this page once a booking has been loaded,
+            // after returning from UserValidationPage; going back from it keeps this page.
             this.comprobarValidatedEnAppearing = true;
+            usuarioAlCargar = GlobalVars.User;
             await this.Navigation.PushAsync(new UserValidationPage());
             ctProgress.IsVisible = false;
 
@@ -280,7 +282,7 @@ namespace GarvaNia.Views
         {
             if (comprobarValidatedEnAppearing == true)
             {
-                if (GlobalVars.User.Identified())
+                if (GlobalVars.User.Identified() && GlobalVars.User != usuarioAlCargar)
                 {
                     Navigation.PopAsync();
                 }

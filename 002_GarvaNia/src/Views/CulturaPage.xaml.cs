@@ -21,6 +21,7 @@ namespace GarvaNia.Views
         Color backGroundButtonCorrecta = Color.LightGreen;
         int puntos;
         int numPreguntas;
+        bool respondida;
         int[] preguntas;
         Task blinkTask;
         System.Threading.CancellationTokenSource cancellationToken = new System.Threading.CancellationTokenSource();
@@ -69,14 +70,14 @@ namespace GarvaNia.Views
                 try
                 {
                     GlobalVars.Cultural = JsonConvert.DeserializeObject<Cultural>(value);
+                    BuscarPreguntas();
+                    GetNextItem();
                 }
                 catch (Exception)
                 {
                     // A null value sends the method on to the download branch below.
                     value = null;
                 }
-                BuscarPreguntas();
-                GetNextItem();
             }
             if (value == null)
             {
@@ -156,6 +157,7 @@ namespace GarvaNia.Views
         {
             // numPreguntas indexes the shuffled list, so it must stay below 10 here.
             item = GlobalVars.Cultural.Items[preguntas[numPreguntas]];
+            respondida = false;
             var path = "Cultural/ZQuiz" + item.Foto + ".jpg";
             // The storage path is prefixed with "*", and the returned source is cast to
             // UriImageSource so its URL can go to the image cache.
@@ -195,6 +197,10 @@ namespace GarvaNia.Views
         /// </summary>
         private async void Responder(string respuesta)
         {
+            // One answer a question: taps during the animation, or after it, are ignored.
+            if (respondida)
+                return;
+            respondida = true;
             Random random = new Random();
             for (int i=0;i<20;i++)
             {

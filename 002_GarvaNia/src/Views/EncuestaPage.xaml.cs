@@ -47,7 +47,14 @@ namespace GarvaNia.Views
 
         async void OnLoad()
         {
-            LoadEncuestas();
+            try
+            {
+                await LoadEncuestas();
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", AppLocation.GetTextLocation(TextLocationID.Error_VuelvaIntentarlo), "OK");
+            }
         }
 
         async Task LoadEncuestas()

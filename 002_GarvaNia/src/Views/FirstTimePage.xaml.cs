@@ -112,6 +112,7 @@ namespace GarvaNia.Views
             }
             catch (Exception ex)
             {
+                ctProgress.IsVisible = false;
                 await DisplayAlert("Error", ex.Message, "Exit");
             }
         }

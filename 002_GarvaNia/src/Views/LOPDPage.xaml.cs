@@ -80,7 +80,7 @@ namespace GarvaNia.Views
             {
                 // ToList copies the stack first, because RemovePage changes the collection being
                 // iterated.
-                foreach (Page page in Navigation.NavigationStack.ToList())
+                foreach (Page page in Navigation.NavigationStack.Take(Navigation.NavigationStack.Count() - 1).ToList())
                 {
                     this.Navigation.RemovePage(page);
                 }

@@ -149,7 +149,7 @@ namespace GarvaNia.Views
         {
             if (this.Navigation != null && this.Navigation.NavigationStack.Count() > 0)
             {
-                foreach (Page page in this.Navigation.NavigationStack.ToList())
+                foreach (Page page in this.Navigation.NavigationStack.Take(Navigation.NavigationStack.Count() - 1).ToList())
                 {
                     this.Navigation.RemovePage(page);
                 }

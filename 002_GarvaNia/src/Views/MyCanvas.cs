@@ -35,7 +35,8 @@ namespace GarvaNia.Views
 
         private void MyCanvas_Touch(object sender, SKTouchEventArgs e)
         {
-            if (e.ActionType == SKTouchAction.Released)
+            // A touch released on the right or bottom edge, or outside the board, selects nothing.
+            if (e.ActionType == SKTouchAction.Released && e.Location.X >= 0 && e.Location.Y >= 0 && e.Location.X < width * 3 && e.Location.Y < height * 3)
             {
                 var point = e.Location;
                 //Get Grid
@@ -46,8 +47,7 @@ namespace GarvaNia.Views
                 int cellX = (int)((point.X - (gridX * width)) / cellWidth);
                 int cellY = (int)((point.Y - (gridY * height)) / cellHeight);
                 // Groups are stored row-major as 3x3 boxes, and each group's Cells row-major
-                // inside the box, so index = x + y*3. A touch on the bottom or right edge gives
-                // gridX or gridY of 3, which is out of range.
+                // inside the box, so index = x + y*3.
                 Sudoku.SudokuCell cell = game.Groups[gridX + gridY * 3].Cells[cellX + cellY * 3];
                 // Selecting an empty cell clears the number highlight, so other empty cells are
                 // not lit as matches.

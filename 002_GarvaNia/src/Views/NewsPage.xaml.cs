@@ -142,13 +142,21 @@ namespace GarvaNia.Views
                 // Unable to get location
             }
             // If a fresh fix fails or times out after 5 seconds, the last known position is used.
-            // If that is also null, distances stay measured from the hotel.
+            // If that is also null or fails too (e.g. no permission), distances stay measured from
+            // the hotel.
             if (myLocation == null)
             {
-                var location = await Geolocation.GetLastKnownLocationAsync();
-                if (location != null)
+                try
                 {
-                    myLocation = new Location(location.Latitude, location.Longitude);
+                    var location = await Geolocation.GetLastKnownLocationAsync();
+                    if (location != null)
+                    {
+                        myLocation = new Location(location.Latitude, location.Longitude);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // Unable to get location
                 }
             }
             if (myLocation != null)

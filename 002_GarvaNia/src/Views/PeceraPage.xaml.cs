@@ -28,13 +28,19 @@ namespace GarvaNia.Views {
         }
 
         /// <summary>
-        /// Async void: exceptions from the call are not awaited by the button handlers, and the
-        /// deserialized result is discarded, so a failed command shows nothing on screen.
+        /// A command that fails, or that the tank refuses (Result false), is reported with an
+        /// alert.
         /// </summary>
         private async void azure(String accion) {
 
-            var response = await AzureFunction.InsertarAccionPecera(1, accion);
-            JsonConvert.DeserializeObject<ActionResult>(response);
+            try {
+                var response = await AzureFunction.InsertarAccionPecera(1, accion);
+                if (JsonConvert.DeserializeObject<ActionResult>(response).Result)
+                    return;
+            }
+            catch (Exception) {
+            }
+            await DisplayAlert("Error", AppLocation.GetTextLocation(TextLocationID.Error_VuelvaIntentarlo), "OK");
 
         }
 

@@ -31,8 +31,9 @@ namespace GarvaNia.Views
             double height = sizeRow.Height - 80;
 
             // All offers share the measured list height minus 80. For example, a height of 880
-            // with 4 offers gives rows of 200 each. The cast truncates any fraction.
-            lstNews.RowHeight = (int) (height / acciones.Count);
+            // with 4 offers gives rows of 200 each; an empty list counts as one offer. The cast
+            // truncates any fraction.
+            lstNews.RowHeight = (int) (height / Math.Max(1, acciones.Count));
 
             tapGestureRecognizer.Tapped += TapGestureRecognizer_Tapped;
             OnLoad(acciones);

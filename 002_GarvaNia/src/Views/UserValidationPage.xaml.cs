@@ -48,7 +48,6 @@ namespace GarvaNia.Views
             BtCheck.IsEnabled = false;
             string res = "";
             if (TxCodigo.Text != null) res = TxCodigo.Text.Trim();
-            if (res.ToLower() == "tao") res = "2-89177-97";
 
             // Debe tener un primer guión para diferenciar el código hotel del código de reserva
             int posPrimerGuion = res.IndexOf('-');
@@ -95,7 +94,12 @@ namespace GarvaNia.Views
                 ctProgress.IsVisible = true;
 
                 // Primero consulto en Hotels si el Hotel existe, casi más rapido que en Bookings no se pierde mucho tiempo si no existe
-                if ((await GlobalVars.CheckWifiAndDisplayAlert(this)) == CheckWifiStates.NoInternet) return;
+                if ((await GlobalVars.CheckWifiAndDisplayAlert(this)) == CheckWifiStates.NoInternet)
+                {
+                    ctProgress.IsVisible = false;
+                    BtCheck.IsEnabled = true;
+                    return;
+                }
                 HotelUsuario hu = await AzureFunction.GetHotel(codigoHotel);
                 if (hu.Hotel == null)
                 {
@@ -146,7 +150,6 @@ namespace GarvaNia.Views
             BtCheck.IsEnabled = false;
             string res = "";
             if (TxCodigo.Text != null) res = TxCodigo.Text.Trim();
-            if (res.ToLower() == "tao") res = "2-89177-97";
 
             // Debe tener un primer guión para diferenciar el código hotel del código de reserva
             int posPrimerGuion = res.IndexOf('-');
@@ -263,7 +266,8 @@ namespace GarvaNia.Views
             {
                 if (Navigation.NavigationStack.Count() > 0)
                 {
-                    foreach (Page item in Navigation.NavigationStack.ToList())
+                    // The current page stays: removing the last page left, the root shown, throws.
+                    foreach (Page item in Navigation.NavigationStack.Take(Navigation.NavigationStack.Count() - 1).ToList())
                     {
                         Navigation.RemovePage(item);
                     }

@@ -73,6 +73,7 @@ namespace GarvaNia.Tests.Jobs
             phone.Do("tap 5#2");
             board = Board(phone);
             Assert.All(empty, c => Assert.True(Pixels(board, c, SKColors.Red) > 0, "collision at " + c));
+            Assert.DoesNotContain("! exception", phone.Do(FormattableString.Invariant($"touch ctCanvas {board.Width / 3f} {board.Height / 3f}")));
 
             foreach (int c in empty)
             {
@@ -125,11 +126,24 @@ namespace GarvaNia.Tests.Jobs
                 var screen = phone.Do("tap ct" + respuesta);
                 Assert.Contains("Label etRespuesta: ", screen);
                 Assert.Contains($"toolbar: {i - 1} ", screen);
+                if (i == 1)
+                    Assert.Contains("toolbar: 0 ", phone.Do("tap ct" + correcta[pregunta]));
                 Assert.Equal(i < 10, screen.Contains("Button btNext"));
                 if (i < 10)
                     Assert.DoesNotContain(pregunta, phone.Do("tap btNext"));
             }
             Assert.Contains("alert: Quiz: You have got 9 right out of 10", phone.Screen);
+
+            // A stored list that is no JSON is downloaded again.
+            phone.Dispose();
+            Phone.Spoil(phone.Data, "cultural");
+            using var again = new Phone(phone.Data);
+            again.Do("answer OK"); // the day's popup, if shown
+            again.Do("outside");
+            again.Do($"tap {phone.Data}/files/2_Juegos.png");
+            var first = again.Do("tap BtQuiz");
+            Assert.DoesNotContain("! exception", first);
+            Assert.Matches("Label etCabecera: .*[?]", first);
         }
 
         [Fact]

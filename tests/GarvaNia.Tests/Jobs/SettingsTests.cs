@@ -75,6 +75,7 @@ namespace GarvaNia.Tests.Jobs
             phone.Do("tap BtCargarUser");
             foreach (var (code, message) in new[] {
                 ("1001", "must include the middle score -"),
+                ("tao", "must include the middle score -"),
                 ("a-1001-63", "Hotel code not found"),
                 ("1-100163", "must include the middle score -"),
                 ("1-1001-64", "Booking code incorrect"),
@@ -95,6 +96,7 @@ namespace GarvaNia.Tests.Jobs
 
             Assert.Contains("Label etCod: Booking Code: 1-1002-14", phone.Do("tap btSettings"));
             Assert.Contains("[UserValidationPage]", phone.Do("tap BtCargarUser"));
+            Assert.Contains("[ConfigurationPage]", phone.Do("back"));
         }
     }
 }

@@ -81,6 +81,12 @@ namespace GarvaNia.Tests.Jobs
             Assert.Contains("alert: Survey: Data sent", phone.Do("tap Enviar"));
             Assert.Contains("POST resultencuesta=1|0|1 -> OK", Log(from));
             Assert.Contains("[MainPage]", phone.Do("answer Thanks"));
+
+            // Stored questions that are no JSON: an error is shown.
+            phone.Dispose();
+            Phone.Spoil(phone.Data, "encuesta");
+            using var again = new Phone(phone.Data);
+            Assert.Contains("alert: Error: ", again.Do("open EncuestaPage"));
         }
 
         [Fact]
