@@ -266,7 +266,7 @@ namespace GarvaNia.Views
             {
                 if (Navigation.NavigationStack.Count() > 0)
                 {
-                    // The current page stays: removing the last page left, the root shown, throws.
+                    // The current page stays: removing the only page left (root and shown) throws.
                     foreach (Page item in Navigation.NavigationStack.Take(Navigation.NavigationStack.Count() - 1).ToList())
                     {
                         Navigation.RemovePage(item);
