@@ -96,8 +96,8 @@ namespace GarvaNia
         {
           try
           {
-            // A new HttpClient is created on every try.
-            HttpClient httpClient = new HttpClient();
+            // A new HttpClient is created on every try, and disposed when the try ends.
+            using HttpClient httpClient = new HttpClient();
             byte[] bytes = await httpClient.GetByteArrayAsync(fullPath);
 
             stream = new MemoryStream(bytes);
@@ -136,7 +136,7 @@ namespace GarvaNia
         {
           try
           {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             // .Result blocks the calling thread until the download ends, and a failure reaches the
             // catch wrapped in an AggregateException.
             byte[] bytes = httpClient.GetByteArrayAsync(fullPath).Result;
@@ -149,7 +149,7 @@ namespace GarvaNia
           }
           catch (Exception ex)
           {
-            Task.Delay(1000);
+            Task.Delay(1000).Wait();
           }
           numTries++;
         }
@@ -217,7 +217,7 @@ namespace GarvaNia
         {
           try
           {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             byte[] bytes = await httpClient.GetByteArrayAsync(fullPath);
             SaveToDisk(fileName, bytes);
             AddCached(fileName);
@@ -280,7 +280,7 @@ namespace GarvaNia
       {
         try
         {
-          HttpClient httpClient = new HttpClient();
+          using HttpClient httpClient = new HttpClient();
           bytes = await httpClient.GetByteArrayAsync(fullPath);
           break;
         }

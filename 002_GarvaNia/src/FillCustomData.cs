@@ -187,13 +187,13 @@ namespace GarvaNia
         }
 
         /// <summary>
-        /// Unlike IxvaZa, this sets no Idiomas, so the array from the previously loaded hotel
-        /// stays in place.
+        /// Sets the same Idiomas as this hotel's entry in Build, as IxvaZa does.
         /// </summary>
         public static void Residences()
         {
             NorviDex.Hotel hotel = GlobalVars.Hotel;
             hotel.IDHotel = 3;
+            hotel.Idiomas = new int[] { 0, 1, 2 };   // como su entrada en Build
             hotel.NHotel = "Residences";
             hotel.Localizaciones = "1";
             hotel.Longitud = 2.741963;
@@ -243,6 +243,7 @@ namespace GarvaNia
                     {
                         NorviDex.Hotel hotel = GlobalVars.Hotel;
                         hotel.IDHotel = 20;
+                        hotel.Idiomas = new int[] { 0, 1, 2 };   // como su entrada en Build
                         hotel.NHotel = "DravoLio";
                         hotel.Localizaciones = "1";
                         hotel.Longitud = 2.475892;
@@ -291,6 +292,7 @@ namespace GarvaNia
         {
             NorviDex.Hotel hotel = GlobalVars.Hotel;
             hotel.IDHotel = 5;
+            hotel.Idiomas = new int[] { 0, 1, 2 };   // como su entrada en Build
             hotel.NHotel = "Prisalia Palma";
             hotel.Localizaciones = "1";
             hotel.Longitud = 2.741963;
@@ -333,6 +335,7 @@ namespace GarvaNia
         {
             NorviDex.Hotel hotel = GlobalVars.Hotel;
             hotel.IDHotel = 2;
+            hotel.Idiomas = new int[] { 0, 1, 2 };   // como su entrada en Build
             hotel.NHotel = "ObbeDex";
             hotel.Localizaciones = "1";
             hotel.Longitud = 2.6500;
@@ -393,6 +396,7 @@ namespace GarvaNia
         {
             NorviDex.Hotel hotel = GlobalVars.Hotel;
             hotel.IDHotel = 20;
+            hotel.Idiomas = new int[] { 0, 1, 2 };   // como su entrada en Build
             hotel.NHotel = "CybeVex";
             hotel.Localizaciones = "20";
             hotel.Longitud = -4.511559;

@@ -569,13 +569,13 @@ namespace GarvaNia
 
 
 
-            // Uploads a copy of the list. The list is cleared only when the upload succeeds;
-            // otherwise the records stay for a later attempt.
+            // Uploads a copy of the list. The sent records are removed only when the upload
+            // succeeds, so records added meanwhile stay; otherwise all stay for a later attempt.
             var data = new List<UsoApp>(UsoApp);
 
             if (await AzureFunction.SendUsoApp(Hotel.LocalizadorInternoHotel, User.IDReserva, data))
             {
-                UsoApp = new List<UsoApp>();
+                UsoApp.RemoveAll(data.Contains);
                 TheKeys.StoreUsoApp();
             }
         }

@@ -38,8 +38,9 @@ namespace GarvaNia
       double dist =
           Math.Sin(baseRad) * Math.Sin(targetRad) + Math.Cos(baseRad) *
           Math.Cos(targetRad) * Math.Cos(thetaRad);
-      // Rounding can push the cosine just above 1 for identical points, and Acos then returns NaN.
-      dist = Math.Acos(dist);
+      // Rounding can push the cosine just above 1 for identical points, so it is capped at 1 and
+      // Acos gives 0 instead of NaN.
+      dist = Math.Acos(Math.Min(1, dist));
 
       dist = dist * 180 / Math.PI;
       dist = dist * 60 * 1.1515;

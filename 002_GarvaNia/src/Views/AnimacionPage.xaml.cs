@@ -126,7 +126,10 @@ namespace GarvaNia.Views
 
                 
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                await DisplayAlert(AppLocation.GetTextLocation(TextLocationID.Validation_Error), AppLocation.GetTextLocation(TextLocationID.Error_VuelvaIntentarlo), "OK");
+            }
             lstNews.IsRefreshing = false;
 
  

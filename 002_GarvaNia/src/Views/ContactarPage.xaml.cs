@@ -201,9 +201,9 @@ namespace GarvaNia.Views
                         // where the text is handed to SendTextToWhatsApp.
                         var txtUsuario = GlobalVars.GetTextToSendData(GlobalVars.User, true)+"\n" + item.Cabecera + "\n";
                         // Drop the leading "+" so WhatsApp gets digits only, e.g. "+34600111222"
-                        // becomes "34600111222". The text goes into the query string exactly as
-                        // built.
-                        string url = "https://api.whatsapp.com/send?phone=" + item.Email.Substring(1) + "&text=" + txtUsuario;
+                        // becomes "34600111222". The text is escaped for the query string, so an
+                        // "&", "#" or "+" in it stays in the message.
+                        string url = "https://api.whatsapp.com/send?phone=" + item.Email.Substring(1) + "&text=" + Uri.EscapeDataString(txtUsuario);
                         Xamarin.Essentials.Browser.OpenAsync(new Uri(url), BrowserLaunchMode.SystemPreferred);
                     }
                     else

@@ -376,10 +376,12 @@ namespace GarvaNia.Views
 
         /// <summary>
         /// Shows every card, waits, then turns them face down one by one. Taps are allowed again
-        /// only after the last card is turned.
+        /// only after the last card is turned. A preview whose board was replaced by a new level
+        /// stops, so it leaves the new board alone.
         /// </summary>
         private async Task MostrarTodo()
         {
+            var tablero = this.cartas;
             for (int row = 0; row < numFilas; row++)
             {
                 for (int col = 0; col < numFilas; col++)
@@ -391,6 +393,8 @@ namespace GarvaNia.Views
             // The preview lasts one second per row. A 6x6 board shows for 6 s, then turns its 36
             // cards back at 200 ms each, which takes 7.2 s.
             await Task.Delay(numFilas * 1000);
+            if (tablero != this.cartas)
+                return;
 
             for (int row = 0; row < numFilas; row++)
             {
@@ -398,6 +402,8 @@ namespace GarvaNia.Views
                 {
                     this.cartas[row, col].Button.Source = this.imagenDorso;
                     await Task.Delay(200);
+                    if (tablero != this.cartas)
+                        return;
                 }
             }
 
