@@ -32,9 +32,9 @@ namespace GarvaNia
                 // The file holds one text per line, with fields separated by '|' and the numeric
                 // ID in the first field.
                 string linea = await AzureStorage.DownloadTextFile(container, txtSingleFileName);
-                // The dictionary is replaced before parsing starts. If a later line throws,
-                // readers see a partly filled table and StoreTextLocation is skipped.
-                TextLocations = new Dictionary<int, TextLocation>();
+                // The new table is filled apart and replaces the current one only once every
+                // line has parsed, so a failed load leaves the texts in use whole.
+                var nuevas = new Dictionary<int, TextLocation>();
                 foreach (string part in linea.Split('\n'))
                 {
                     string[] st = part.Split('|');
@@ -43,9 +43,10 @@ namespace GarvaNia
                     if (st.Length == 1) continue;
                     // Add throws on a duplicate ID and int.Parse throws on a non-numeric first
                     // field. Either one ends the whole load in the catch below, so one bad line
-                    // discards every line after it.
-                    TextLocations.Add(int.Parse(st[0]), new TextLocation(part));
+                    // discards the downloaded table.
+                    nuevas.Add(int.Parse(st[0]), new TextLocation(part));
                 }
+                TextLocations = nuevas;
                 // Caches the downloaded table on the device, so LoadTextLocation can use it on the
                 // next start without going online.
                 StoreTextLocation();

@@ -100,7 +100,7 @@ namespace GarvaNia
             HotelUsuario hotel = new HotelUsuario();
             try
             {
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var uri = new Uri(AZURE_FUNCTION_URL + "hotel=" + codigoApp);
                 var response = await client.GetStringAsync(uri);
 
@@ -126,7 +126,7 @@ namespace GarvaNia
             string result;
             try
             {
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var uri = BuildFunction("getapp", idHotel + GlobalVars.FIELDSEPARATOR + codigoApp.ToString(), GarvaNiaFunctionTypes.HotelCustomer);
                 result = CleanResult(await client.GetStringAsync(uri));
             }
@@ -148,7 +148,7 @@ namespace GarvaNia
             HotelUsuario hotel = new HotelUsuario();
             try
             {
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 // Field order is language number, hotel, app code. The language goes as the enum's
                 // integer value. Any failure leaves the empty HotelUsuario created above.
                 var uri = BuildFunction("booking", ((int)GlobalVars.Idioma).ToString() + GlobalVars.FIELDSEPARATOR + idHotel + GlobalVars.FIELDSEPARATOR + codigoApp, GarvaNiaFunctionTypes.HotelCustomer);
@@ -243,7 +243,7 @@ namespace GarvaNia
         {
             // Unlike the other getters this has no try/catch, so network and JSON errors reach the
             // caller. Field order is hotel then language, the reverse of GetBooking.
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             Uri uri = BuildFunction("encuesta", idHotel.ToString() + GlobalVars.FIELDSEPARATOR + ((int)idioma).ToString(), GarvaNiaFunctionTypes.HotelCustomer);
             string result = await client.GetStringAsync(uri);
 
@@ -295,7 +295,7 @@ namespace GarvaNia
                 // Four fields in order: hotel, booking, event GUID, new state. The state travels
                 // as its decimal text in a GET query.
                 Uri uri = BuildFunction("UpdateEvent", idHotel + GlobalVars.FIELDSEPARATOR + idReserva + GlobalVars.FIELDSEPARATOR + GUIDReservaGarvaNia+GlobalVars.FIELDSEPARATOR+nuevoState.ToString(), GarvaNiaFunctionTypes.HotelCustomer);
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 string result = await client.GetStringAsync(uri);
                 result = CleanResult(result);
                 if (result == "OK")
@@ -558,7 +558,7 @@ namespace GarvaNia
             events.List = new List<Eventos>();
             try
             {
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var uri = BuildFunction("events", idhotel + GlobalVars.FIELDSEPARATOR + idReserva, GarvaNiaFunctionTypes.HotelCustomer);
                 var response = await client.GetStringAsync(uri);
                 events = JsonConvert.DeserializeObject<EventosResult>(response);
@@ -581,7 +581,7 @@ namespace GarvaNia
         {
             // Uses the fixed base with key "action" and has no try/catch. It returns the raw body,
             // and network errors reach the caller.
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             Uri uri = new Uri(AZURE_FUNCTION_URL + "action=" + idpez.ToString() + GlobalVars.FIELDSEPARATOR + accion);
             return await client.GetStringAsync(uri);
         }

@@ -136,6 +136,8 @@ namespace GarvaNia.Views
         {            
             base.OnBackgroundClicked();
             Result = 0;
+            if (onExit != null)
+                onExit(Result);
             return true;
         }
 
@@ -158,7 +160,12 @@ namespace GarvaNia.Views
         {
             TimeSpan ts = ctFechaSalida.Date - ctFechaLlegada.Date;
             // The nights come from the day difference. A departure date before the arrival date
-            // gives a negative count, which later taps and arrival changes reuse.
+            // is put back to the arrival plus the nights shown, so the count never goes negative.
+            if (ts.TotalDays < 0)
+            {
+                UpdateDepartureDate();
+                return;
+            }
             ctNoches.Text = ts.TotalDays.ToString();
 
         }

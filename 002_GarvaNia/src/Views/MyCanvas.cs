@@ -93,7 +93,7 @@ namespace GarvaNia.Views
 
             foreach (Sudoku.SudokuGroup grid in game.Groups)
             {
-                var paint = new SKPaint
+                using var paint = new SKPaint
                 {
                     IsAntialias = false,
                     Style = SKPaintStyle.Stroke,
@@ -107,7 +107,7 @@ namespace GarvaNia.Views
                 int indexCell = 0;
                 foreach (Sudoku.SudokuCell cell in grid.Cells)
                 {
-                    var paintC = new SKPaint
+                    using var paintC = new SKPaint
                     {
                         IsAntialias = false,
                         Style = SKPaintStyle.Fill,
@@ -153,7 +153,7 @@ namespace GarvaNia.Views
 
                             if (number != 0)
                             {
-                                var paintP = new SKPaint
+                                using var paintP = new SKPaint
                                 {
                                     IsAntialias = true,
                                     Style = SKPaintStyle.Fill,
@@ -201,7 +201,7 @@ namespace GarvaNia.Views
                                 colorText = SKColors.Red;
                             }
 
-                            var paintText = new SKPaint
+                            using var paintText = new SKPaint
                             {
                                 IsAntialias = true,
                                 Style = SKPaintStyle.Fill,

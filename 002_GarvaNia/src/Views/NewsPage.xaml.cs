@@ -98,18 +98,20 @@ namespace GarvaNia.Views
 
         private async Task OnLoad(bool forceUpdate = false)
         {
+            // A refresh keeps the title with its count; the load sets it again when a new list
+            // arrives.
             switch (newsType)
             {
                 case NewsType.Noticias:
-                    Title = AppLocation.GetTextLocation(TextLocationID.News_Titulo);
+                    if (!forceUpdate) Title = AppLocation.GetTextLocation(TextLocationID.News_Titulo);
                     await LoadNews(forceUpdate);
                     break;
                 case NewsType.Playas:
-                    Title = AppLocation.GetTextLocation(TextLocationID.New_Playas);
+                    if (!forceUpdate) Title = AppLocation.GetTextLocation(TextLocationID.New_Playas);
                     await LoadPlayas(forceUpdate);
                     break;
                 case NewsType.Cultural:
-                    Title = AppLocation.GetTextLocation(TextLocationID.Cultura_Titulo);
+                    if (!forceUpdate) Title = AppLocation.GetTextLocation(TextLocationID.Cultura_Titulo);
                     await LoadCultural(forceUpdate);
                     break;
             }
@@ -219,7 +221,7 @@ namespace GarvaNia.Views
                 if (parent.NoNeedToUpdate)
                 {
                     lstNews.IsRefreshing = false;
-                    await DisplayAlert(null, "Datos actualizados", "OK");
+                    await DisplayAlert(null, AppLocation.GetTextLocation(TextLocationID.DatosActualizados), "OK");
                     return;
                 }
                 
@@ -286,7 +288,7 @@ namespace GarvaNia.Views
                 if (parent.NoNeedToUpdate)
                 {
                     lstNews.IsRefreshing = false;
-                    await DisplayAlert(null, "Datos actualizados", "OK");
+                    await DisplayAlert(null, AppLocation.GetTextLocation(TextLocationID.DatosActualizados), "OK");
                     return;
                 }
                 GlobalVars.UltimaActualizacion.Cultura = parent.LastUpdate;
