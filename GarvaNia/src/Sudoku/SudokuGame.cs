@@ -95,7 +95,7 @@ namespace Sudoku
         {
             foreach (var group in Groups)
             {
-                group.RemoveNumerAsPossible(number);
+                group.RemoveNumberAsPossible(number);
             }
         }
       
@@ -115,15 +115,15 @@ namespace Sudoku
             }
 
 
-            // This pass compares cells that share the second argument of GetCellFromXY.
-            for (int col = 0; col < 9; col++)
+            // This pass compares the cells of each row.
+            for (int row = 0; row < 9; row++)
             {
-                for (int row = 0; row < 9; row++)
+                for (int col = 0; col < 9; col++)
                 {
-                    var cellSource = GetCellFromXY(row, col);
-                    for (int row2 = row + 1; row2 < 9; row2++)
+                    var cellSource = GetCellFromXY(col, row);
+                    for (int col2 = col + 1; col2 < 9; col2++)
                     {
-                        var cellCol = GetCellFromXY(row2, col);
+                        var cellCol = GetCellFromXY(col2, row);
                         if (cellSource.NumberToShow != 0 && cellSource.NumberToShow == cellCol.NumberToShow)
                         {
                             cellSource.Collide = cellCol.Collide = true;
@@ -133,15 +133,15 @@ namespace Sudoku
                 }
             }
 
-            // This pass compares cells that share the first argument.
-            for (int row = 0; row < 9; row++)
+            // This pass compares the cells of each column.
+            for (int col = 0; col < 9; col++)
             {
-                for (int col = 0; col < 9; col++)
+                for (int row = 0; row < 9; row++)
                 {
-                    var cellSource = GetCellFromXY(row, col);
-                    for (int col2 = col + 1; col2 < 9; col2++)
+                    var cellSource = GetCellFromXY(col, row);
+                    for (int row2 = row + 1; row2 < 9; row2++)
                     {
-                        var cellCol = GetCellFromXY(row, col2);
+                        var cellCol = GetCellFromXY(col, row2);
                         if (cellSource.NumberToShow != 0 && cellSource.NumberToShow == cellCol.NumberToShow)
                         {
                             cellSource.Collide = cellCol.Collide = true;

@@ -98,7 +98,7 @@ namespace Sudoku
         /// <summary>
         /// The number must be 1–9; 0 would index slot -1 and throw.
         /// </summary>
-        public void RemoveNumerAsPossible(byte number)
+        public void RemoveNumberAsPossible(byte number)
         {
             foreach (var cell in Cells)
             {

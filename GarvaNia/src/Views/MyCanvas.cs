@@ -87,9 +87,9 @@ namespace GarvaNia.Views
             int indexGrid = 0;
 
             // Font sizes scale with screen density because the canvas draws in raw pixels.
-            float forma = (float)Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
-            float fontSizeCell = 24 * forma;
-            float fontSizePossible = 10 * forma;
+            float densidad = (float)Xamarin.Essentials.DeviceDisplay.MainDisplayInfo.Density;
+            float fontSizeCell = 24 * densidad;
+            float fontSizePossible = 10 * densidad;
 
             foreach (Sudoku.SudokuGroup grid in game.Groups)
             {

@@ -68,9 +68,8 @@ namespace GarvaNia.Views
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-			if (sender is Image)
+			if (sender is Image img)
 			{
-				Image img = sender as Image;
 				img.Opacity = 0.5;
 				await Task.Delay(200);
 				img.Opacity = 1;
@@ -237,29 +236,27 @@ namespace GarvaNia.Views
 
 		void OnCellChanged(bool save)
        {
-			Sudoku.SudokuGame ts = Game;
-			ts.CheckCollide();
+			Game.CheckCollide();
 
 			// For every digit no longer needed, its pencil marks are removed and both its number
 			// and pencil buttons are disabled, matched by button text.
 			for (byte value = 1; value <= 9; value++)
-				if (ts.CheckNumberNotNeeded(value))
+				if (Game.CheckNumberNotNeeded(value))
                 {
-					ts.RemoveNumberAsPossible(value);
+					Game.RemoveNumberAsPossible(value);
 					string strValue = value.ToString();
 					foreach (View grid in ctNumAyuda.Children)
 					{
-						if (!(grid is Grid))
+						if (!(grid is Grid gridNumeros))
 							continue;
 
-						foreach (View child in (grid as Grid).Children)
+						foreach (View child in gridNumeros.Children)
 						{
-							if (!(child is MyButton))
+							if (!(child is MyButton boton))
 								continue;
-							MyButton ctLabel = (MyButton)child;
-							if (ctLabel.Text != strValue)
+							if (boton.Text != strValue)
 								continue;
-							ctLabel.IsEnabled = false;
+							boton.IsEnabled = false;
 						}
 					}
 				}
@@ -268,7 +265,7 @@ namespace GarvaNia.Views
 			// Save runs before the win check, so a finished board is stored as well.
 			if (save)
 				SaveGame();
-            if (ts.CheckWin())
+            if (Game.CheckWin())
             {
                 base.DisplayAlert(AppLocation.GetTextLocation(TextLocationID.Sudoku_Titulo), AppLocation.GetTextLocation(TextLocationID.Sudoku_Winner), "OK");
 
@@ -282,17 +279,16 @@ namespace GarvaNia.Views
 				string strValue = value.ToString();
 				foreach (View grid in ctNumAyuda.Children)
 				{
-					if (!(grid is Grid))
+					if (!(grid is Grid gridNumeros))
 						continue;
 
-					foreach (View child in (grid as Grid).Children)
+					foreach (View child in gridNumeros.Children)
 					{
-						if (!(child is MyButton))
+						if (!(child is MyButton boton))
 							continue;
-						MyButton ctLabel = (MyButton)child;
-						if (ctLabel.Text != strValue)
+						if (boton.Text != strValue)
 							continue;
-						ctLabel.IsEnabled = true;
+						boton.IsEnabled = true;
 					}
 				}
 			}
