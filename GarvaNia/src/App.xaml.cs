@@ -15,20 +15,20 @@ namespace GarvaNia
             // Compared in lower case, so "garrovio" in any casing sets IsCalveRix to false.
             GlobalVars.IsCalveRix = !AppInfo.PackageName.ToLower().Contains("garrovio");
             NavigationPage mainNavegation = null;
-            if (GlobalVars.IsKeyStored("versionAPP"))
+            if (GlobalVars.IsKeyStored(TheKeys.KEYVERSIONAPP))
             {
-                // Any stored version other than "5" wipes stored data before recording "5", so
-                // changing this value resets every install on its next start.
-                if (GlobalVars.GetKey("versionAPP") != "5")
+                // Any stored version other than VERSIONNUMBER wipes stored data before recording
+                // it, so changing that value resets every install on its next start.
+                if (GlobalVars.GetKey(TheKeys.KEYVERSIONAPP) != GlobalVars.VERSIONNUMBER)
                 {
                     TheKeys.RemoveAll(true);
-                    GlobalVars.StoreKey("versionAPP", "5");
+                    GlobalVars.StoreKey(TheKeys.KEYVERSIONAPP, GlobalVars.VERSIONNUMBER);
                 }
             }
             else
             {
                 // A first install has nothing to reset and only records the version.
-                GlobalVars.StoreKey("versionAPP", "5");
+                GlobalVars.StoreKey(TheKeys.KEYVERSIONAPP, GlobalVars.VERSIONNUMBER);
             }
             GlobalVars.CreateFontProvider();
             TheKeys.GetSoftValues();
@@ -43,7 +43,7 @@ namespace GarvaNia
             else
             {
                 GlobalVars.InitializeHotel();
-                GlobalVars.GetHotelAndUserData();
+                GlobalVars.GetUserData();
                 GlobalVars.ProcesarArchivosAzure();
                 mainNavegation = new NavigationPage(new MainPage());
             }

@@ -242,7 +242,7 @@ namespace GarvaNia
         /// </summary>
         static bool HasBeenDownloaded ()
         {
-            return GlobalVars.IsKeyStored("locations");
+            return GlobalVars.IsKeyStored(TheKeys.KEYLOCATIONS);
         }
         /// <summary>
         /// Returns true only when a cached table was applied. Otherwise it fills the built-in texts,
@@ -253,7 +253,7 @@ namespace GarvaNia
         {
             if (HasBeenDownloaded())
             {
-                string textJson = GlobalVars.GetKey("locations");
+                string textJson = GlobalVars.GetKey(TheKeys.KEYLOCATIONS);
                 // If the stored JSON deserializes to null, CopyFromList leaves the current table
                 // untouched, but this method still returns true.
                 List<TextLocation> list = JsonConvert.DeserializeObject<List<TextLocation>>(textJson);
@@ -292,7 +292,7 @@ namespace GarvaNia
                 list.Add(n);
             }
             string json = JsonConvert.SerializeObject(list);
-            GlobalVars.StoreKey("locations", json);
+            GlobalVars.StoreKey(TheKeys.KEYLOCATIONS, json);
         }
 
         /// <summary>

@@ -194,8 +194,8 @@ namespace GarvaNia
                     element.C = e.C;
                     element.CabeceraCultural = e.CabeceraCultural;
                     element.Foto = e.Foto;
-                    element.Longitud = GlobalVars.String2Decimal(e.Longitud);
-                    element.Latitud = GlobalVars.String2Decimal(e.Latitud);
+                    element.Longitud = GlobalVars.String2Double(e.Longitud);
+                    element.Latitud = GlobalVars.String2Double(e.Latitud);
                     element.RespuestaCorrecta = e.RespuestaCorrecta;
 
                     // Castellano uses the untagged fields and Aleman the ALE fields. Every other
@@ -462,8 +462,8 @@ namespace GarvaNia
                         element.cabecera = e.Cabecera;
                         element.lugarHora = e.LugarHora;
                         element.Web = e.Web;
-                        element.longitud = GlobalVars.String2Decimal(e.Longitud);
-                        element.latitud = GlobalVars.String2Decimal(e.Latitud);
+                        element.longitud = GlobalVars.String2Double(e.Longitud);
+                        element.latitud = GlobalVars.String2Double(e.Latitud);
                         element.Tipo = tipo;
                         // Type 0 items are kept only if at least one day of the stay falls inside
                         // their FechaDesde to FechaHasta range, both ends inclusive.

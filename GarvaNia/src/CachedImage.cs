@@ -31,7 +31,7 @@ namespace GarvaNia
         }
         CachedFiles = null;
       }
-      GlobalVars.RemoveKey("cachedFiles");
+      GlobalVars.RemoveKey(TheKeys.KEYCACHEDFILES);
     }
     /// <summary>
     /// Does nothing while the list is null, so a null list never overwrites what is already stored.
@@ -39,8 +39,7 @@ namespace GarvaNia
     public static void StoreCachedFiles()
     {
       if (CachedFiles == null) return;
-      string key = JsonConvert.SerializeObject(CachedFiles);
-      GlobalVars.StoreKey("cachedFiles", key);
+      GlobalVars.StoreKey(TheKeys.KEYCACHEDFILES, JsonConvert.SerializeObject(CachedFiles));
     }
     /// <summary>
     /// Must run before the first lookup; until then IsImageCached always answers false and every
@@ -48,8 +47,8 @@ namespace GarvaNia
     /// </summary>
     public static void GetCachedFiles()
     {
-      if (GlobalVars.IsKeyStored("cachedFiles"))
-        CachedFiles = JsonConvert.DeserializeObject<List<string>>(GlobalVars.GetKey("cachedFiles"));
+      if (GlobalVars.IsKeyStored(TheKeys.KEYCACHEDFILES))
+        CachedFiles = JsonConvert.DeserializeObject<List<string>>(GlobalVars.GetKey(TheKeys.KEYCACHEDFILES));
       else
         CachedFiles = new List<string>();
     }

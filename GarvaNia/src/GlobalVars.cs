@@ -3,7 +3,6 @@ using Microsoft.Azure.Storage.Blob;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -106,11 +105,7 @@ namespace GarvaNia
         /// </summary>
         public static async Task CargarEventos(Page page)
         {
-            Stopwatch timer = new Stopwatch();
-
-            timer.Start();
-
-            string key = "Eventos"; 
+            string key = TheKeys.KEYEVENTOS;
             string data = null; 
 
             if (!GlobalVars.IsKeyStored(key))
@@ -137,7 +132,6 @@ namespace GarvaNia
                     await page.DisplayAlert("Error", ex.Message, "OK");
                 }
             }
-            timer.Stop();
         }
 
         /// <summary>
@@ -153,7 +147,7 @@ namespace GarvaNia
             for (int index = 0; index < idReserva.Length; index++)
             {
                 char c = idReserva[index];
-                suma += (long)c * (long)(index * 10);
+                suma += (long)c * (index * 10);
             }
 
             return DCReserva[suma % DCReserva.Length];
@@ -277,11 +271,11 @@ namespace GarvaNia
         /// send IDReserva never receive null. It returns false when nothing is stored or the data
         /// cannot be read.
         /// </summary>
-        public static bool GetHotelAndUserData()
+        public static bool GetUserData()
         {
-            if (IsKeyStored("Usuario"))
+            if (IsKeyStored(TheKeys.KEYUSUARIO))
             {
-                string data = GetKey("Usuario");
+                string data = GetKey(TheKeys.KEYUSUARIO);
                 try
                 {
                     var usuario = JsonConvert.DeserializeObject<Usuario>(data);
@@ -300,17 +294,13 @@ namespace GarvaNia
         
         public static ConfiguracionGeneral CargarGlobalConfiguration()
         {
-            ConfiguracionGeneral conf = null;
-
-            string data = GetKey("globalConfiguration");
+            string data = GetKey(TheKeys.KEYGLOBALCONFIGURATION);
 
             XmlSerializer ser = new XmlSerializer(typeof(ConfiguracionGeneral));
             using (TextReader reader = new StringReader(data))
             {
-                conf = (ConfiguracionGeneral)ser.Deserialize(reader);
+                return (ConfiguracionGeneral)ser.Deserialize(reader);
             }
-
-            return conf;
         }
 
         /// <summary>
@@ -327,10 +317,10 @@ namespace GarvaNia
             int spot = 0;
             foreach (string s in p)
             {
-                if (s == "ESP") { idiomasint[spot] = 0; }
-                if (s == "ING") { idiomasint[spot] = 1; }
-                if (s == "ALE") { idiomasint[spot] = 2; }
-                if (s == "FRA") { idiomasint[spot] = 3; }
+                if (s == "ESP") { idiomasint[spot] = (int)Idiomas.Castellano; }
+                if (s == "ING") { idiomasint[spot] = (int)Idiomas.Ingles; }
+                if (s == "ALE") { idiomasint[spot] = (int)Idiomas.Aleman; }
+                if (s == "FRA") { idiomasint[spot] = (int)Idiomas.Frances; }
                 spot++;
             }
             return idiomasint;
@@ -409,18 +399,18 @@ namespace GarvaNia
             Application.Current.Resources["BigImageHeaderPageTextColor"] = Color.FromHex(Hotel.BigImageHeaderPageTextColor);
             
             AzureStorage.StorageConnection = Hotel.AzureBlobCadenaConexion1;
-            if (IsKeyStored("lastUpdate"))
+            if (IsKeyStored(TheKeys.KEYULTIMAACTUALIZACION))
             {
-                UltimaActualizacion = JsonConvert.DeserializeObject<UltimaActualizacion>(GetKey("lastUpdate"));
+                UltimaActualizacion = JsonConvert.DeserializeObject<UltimaActualizacion>(GetKey(TheKeys.KEYULTIMAACTUALIZACION));
             }
             else
             {
                 UltimaActualizacion = new UltimaActualizacion();
             }
 
-            if (IsKeyStored("lastUpdateServer"))
+            if (IsKeyStored(TheKeys.KEYULTIMAACTUALIZACIONSERVER))
             {
-                UltimaActualizacionServer = JsonConvert.DeserializeObject<UltimaActualizacion>(GetKey("lastUpdateServer"));
+                UltimaActualizacionServer = JsonConvert.DeserializeObject<UltimaActualizacion>(GetKey(TheKeys.KEYULTIMAACTUALIZACIONSERVER));
             }
             else
             {
@@ -500,9 +490,6 @@ namespace GarvaNia
                 TheKeys.RemoveAll(true);
             }
 
-            Stopwatch timer = new Stopwatch();
-            timer.Start();
-
             ArchivosTexto = new Dictionary<string, PaginaTipo1>();
 
             if (Configuracion.ArchivosTexto != null)
@@ -527,11 +514,6 @@ namespace GarvaNia
                 }
             }
 
-            timer.Stop();
-
-            timer.Reset();
-            timer.Start();
-
             if (Configuracion.ContactarTexto != null)
             {
                 Contactar = JsonConvert.DeserializeObject<ContactarJsonParent>(Configuracion.ContactarTexto);
@@ -542,7 +524,6 @@ namespace GarvaNia
             {
                 Animacion = JsonConvert.DeserializeObject<List<AnimacionItem>>(Configuracion.AnimacionTexto);
             }
-            timer.Stop();
 
             AddUsoApp("*AppInit");
         }
@@ -587,10 +568,6 @@ namespace GarvaNia
         /// </summary>
         private static async Task<bool> CargarJSONXML()
         {
-            Stopwatch timer = new Stopwatch();
-
-            timer.Start();
-
             var container = AzureStorage.GetContainer(Hotel.ContainerName);
 
             string guionTexto = await AzureStorage.DownloadTextFile(container, "guion.xml");
@@ -630,8 +607,6 @@ namespace GarvaNia
             }
             catch (Exception ex) { }
 
-            timer.Stop();
-
             SaveConfiguration();
 
             return true;
@@ -665,26 +640,22 @@ namespace GarvaNia
 
         public static void SaveUser()
         {
-            var data = JsonConvert.SerializeObject(User);
-            GlobalVars.StoreKey("Usuario", data);
+            GlobalVars.StoreKey(TheKeys.KEYUSUARIO, JsonConvert.SerializeObject(User));
         }
 
         public static void SaveHotel()
         {
-            var googleVR = JsonConvert.SerializeObject(Hotel);
-            GlobalVars.StoreKey("Hotel", googleVR);
+            GlobalVars.StoreKey(TheKeys.KEYHOTEL, JsonConvert.SerializeObject(Hotel));
         }
 
         public static void SaveUltimaActualizacion()
         {
-            var data = JsonConvert.SerializeObject(UltimaActualizacion);
-            GlobalVars.StoreKey("lastUpdate", data);
+            GlobalVars.StoreKey(TheKeys.KEYULTIMAACTUALIZACION, JsonConvert.SerializeObject(UltimaActualizacion));
         }
 
         public static void SaveUltimaActualizacionServer()
         {
-            var data = JsonConvert.SerializeObject(UltimaActualizacionServer);
-            GlobalVars.StoreKey("lastUpdateServer", data);
+            GlobalVars.StoreKey(TheKeys.KEYULTIMAACTUALIZACIONSERVER, JsonConvert.SerializeObject(UltimaActualizacionServer));
         }
 
 
@@ -695,15 +666,14 @@ namespace GarvaNia
         {
             if (AppLocked) return;
 
-            var data = JsonConvert.SerializeObject(Configuracion);
-            GlobalVars.StoreKey("Configuracion", data);
+            GlobalVars.StoreKey(TheKeys.KEYCONFIGURATION, JsonConvert.SerializeObject(Configuracion));
         }
 
         public static bool CheckConfiguration()
         {
-            if (IsKeyStored("Configuracion"))
+            if (IsKeyStored(TheKeys.KEYCONFIGURATION))
             {
-                string data = GetKey("Configuracion");
+                string data = GetKey(TheKeys.KEYCONFIGURATION);
 
                 try
                 {
@@ -782,7 +752,7 @@ namespace GarvaNia
         /// <summary>
         /// Accepts either a comma or a dot as the decimal mark. For example "3,5" becomes 3.5.
         /// </summary>
-        public static double String2Decimal(string number)
+        public static double String2Double(string number)
         {
             return double.Parse(number.Replace(',', '.'), GlobalVars.SaveCulture);
         }

@@ -80,8 +80,7 @@ namespace GarvaNia
         /// </summary>
         public static void StoreSoftValues()
         {
-            string temp = JsonConvert.SerializeObject(GlobalVars.SoftVars);
-            GlobalVars.StoreKey(TheKeys.KEYSOFT, temp);
+            GlobalVars.StoreKey(TheKeys.KEYSOFT, JsonConvert.SerializeObject(GlobalVars.SoftVars));
         }
         public static void GetSoftValues()
         {
@@ -98,8 +97,7 @@ namespace GarvaNia
         /// </summary>
         public static void StoreUsoApp()
         {
-            string temp = JsonConvert.SerializeObject(GlobalVars.UsoApp);
-            GlobalVars.StoreKey(TheKeys.KEYUSOAPP, temp);
+            GlobalVars.StoreKey(TheKeys.KEYUSOAPP, JsonConvert.SerializeObject(GlobalVars.UsoApp));
         }
 
         public static void GetUsoApp()
