@@ -28,10 +28,9 @@ namespace GarvaNia
         NavigationPage.SetHasNavigationBar(page, false);
       }
       // Pages that contain an ImgHotel promotional image get it refreshed for the page.
-      object o = ((ContentPage)page).Content.FindByName("ImgHotel");
-      if ( o != null && o is ImgPromocionalSkia)
+      if (page.Content.FindByName("ImgHotel") is ImgPromocionalSkia imgHotel)
       {
-        ((ImgPromocionalSkia)o).UpdatePage(page);
+        imgHotel.UpdatePage(page);
       }
     }
   }

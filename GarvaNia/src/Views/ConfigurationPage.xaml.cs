@@ -174,9 +174,8 @@ namespace GarvaNia.Views
                 }
             }
 
-            else if (sender is Image)
+            else if (sender is Image img)
             {
-                Image img = sender as Image;
 
                 // Dims the tapped flag to show the tap, then restores it after 200 ms. This also
                 // sets the flag to full opacity if ActualizarIdioma had just dimmed it.

@@ -138,11 +138,10 @@ namespace GarvaNia.Views
 
         async private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is Image))
+            if (!(sender is Image img))
             {
                 return;
             }
-            Image img = sender as Image;
             // Dims the tapped image for 200 ms as touch feedback.
             img.Opacity = 0.5;
             await Task.Delay(200);

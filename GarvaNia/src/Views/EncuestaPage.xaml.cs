@@ -176,8 +176,7 @@ namespace GarvaNia.Views
 
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is MyImage)) return;
-            MyImage img = sender as MyImage;
+            if (!(sender is MyImage img)) return;
             // ParentGrid holds only the four stars of this question's row, so other questions are
             // unaffected.
             foreach (MyImage image in img.ParentGrid)

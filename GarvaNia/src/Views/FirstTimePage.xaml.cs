@@ -145,9 +145,8 @@ namespace GarvaNia.Views
 
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is Image)) return;
+            if (!(sender is Image img)) return;
 
-            var img = sender as Image;
             // The flag dims to 0.5 for 200 ms as tap feedback and then returns to full opacity,
             // which matches the selected state.
             img.Opacity = 0.5;

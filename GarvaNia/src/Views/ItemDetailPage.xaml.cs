@@ -71,10 +71,8 @@ namespace GarvaNia.Views
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is Image))
+            if (!(sender is Image img))
                 return;
-
-            var img = (sender as Image);
 
             // The icon dims for 200 ms as tap feedback before anything opens.
             img.Opacity = 0.5;

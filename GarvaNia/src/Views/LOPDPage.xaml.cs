@@ -91,10 +91,9 @@ namespace GarvaNia.Views
         TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is Image))
+            if (!(sender is Image img))
                 return;
 
-            var img = sender as Image;
             img.Opacity = 0.5;
             await Task.Delay(200);
             img.Opacity = 1;

@@ -83,7 +83,7 @@ namespace GarvaNia.Views
                 return;
             }
 
-            if (GlobalVars.Guion.VersionAppNumber > 1)
+            if (GlobalVars.Guion.VersionAppNumber > GlobalVars.VersionAppNumber)
             {
                 Task.Run(() =>
                 {
@@ -482,9 +482,8 @@ namespace GarvaNia.Views
                     }
                 }
             }
-            else if (sender is Image)
+            else if (sender is Image img)
             {
-                var img = sender as Image;
                 // Disabled images, such as the survey icon after the cardex is sent, ignore taps.
                 if (!img.IsEnabled)
                 {
@@ -548,15 +547,13 @@ namespace GarvaNia.Views
                                 }
                                 else if (key == "web interna")
                                 {
-                                    string url = icon.Path;
-                                    url = GlobalVars.GetStringWithLanguaje(url);
+                                    string url = GlobalVars.GetStringWithLanguaje(icon.Path);
 
                                     await base.Navigation.PushAsync(new WebPage(icon.Title, url, null));
                                 }
                                 else if (key == "pdf")
                                 {
-                                    string url = icon.Path;
-                                    url = GlobalVars.GetStringWithLanguaje(url);
+                                    string url = GlobalVars.GetStringWithLanguaje(icon.Path);
 
                                     await base.Navigation.PushAsync(new PdfViewerPage(url));
                                 }
@@ -592,8 +589,7 @@ namespace GarvaNia.Views
                                 }
                                 else if (key == "eltiempo")
                                 {
-                                    ElTiempoPopup popup = new ElTiempoPopup();
-                                    await PopupNavigation.Instance.PushAsync(popup);
+                                    await PopupNavigation.Instance.PushAsync(new ElTiempoPopup());
                                 }
                                 else if (key == "playa")
                                 {
@@ -619,7 +615,7 @@ namespace GarvaNia.Views
                                 else if (key == "cardex")
                                 {
                                     // Only acts while hePuestoIconoCardex is true; nothing in this
-                                    // class sets it, so as written the cardex key opens nothing.
+                                    // class sets it, so the cardex key opens nothing.
                                     if (hePuestoIconoCardex)
                                     {
                                         var url = GlobalVars.GetStringWithLanguaje(GlobalVars.Guion.CheckInOnlineURL);
@@ -678,10 +674,10 @@ namespace GarvaNia.Views
             if (idioma != GlobalVars.Idioma)
             {
                 GlobalVars.RemoveKey(TheKeys.KEYNEWS);
-                GlobalVars.RemoveKey("playa");
-                GlobalVars.RemoveKey("cultural");
-                GlobalVars.RemoveKey("encuesta");
-                GlobalVars.RemoveKey("directorio");
+                GlobalVars.RemoveKey(TheKeys.KEYPLAYA);
+                GlobalVars.RemoveKey(TheKeys.KEYCULTURAL);
+                GlobalVars.RemoveKey(TheKeys.KEYENCUESTA);
+                GlobalVars.RemoveKey(TheKeys.KEYDIRECTORIO);
 
                 GlobalVars.UltimaActualizacion.Cultura = System.DateTime.MinValue;
                 GlobalVars.UltimaActualizacion.Noticias = System.DateTime.MinValue;

@@ -52,9 +52,8 @@ namespace GarvaNia.Views
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is Image))
+            if (!(sender is Image img))
                 return;
-            Image img = sender as Image;
             img.Opacity = 0.5;
             await Task.Delay(200);
             img.Opacity = 1;
@@ -183,7 +182,7 @@ namespace GarvaNia.Views
 
         private async Task LoadPlayas(bool forceUpdate = false)
         {
-            key = "playa";
+            key = TheKeys.KEYPLAYA;
             string data = null;
             List<Noticia> finalList = null;
 
@@ -234,8 +233,7 @@ namespace GarvaNia.Views
                     // holds only entries that have one.
                     if (!string.IsNullOrEmpty(json.PathImagen))
                     {
-                        Noticia n = new Noticia(json);
-                        finalList.Add(n);
+                        finalList.Add(new Noticia(json));
                     }
                 }
                 // The processed list is cached, not the server reply, so a later cache read goes
@@ -256,7 +254,7 @@ namespace GarvaNia.Views
 
         async private Task LoadCultural(bool forceUpdate)
         {
-            key = "cultural";
+            key = TheKeys.KEYCULTURAL;
             string data = null;
             if (GlobalVars.UltimaActualizacion.Cultura.Year == 1) forceUpdate = true;
 
@@ -303,8 +301,7 @@ namespace GarvaNia.Views
             list = new ObservableCollection<Noticia>();
             foreach (CulturaJSON json in GlobalVars.Cultural.Items)
             {
-                Noticia n = new Noticia(json);
-                list.Add(n);
+                list.Add(new Noticia(json));
             }
             lstNews.IsRefreshing = false;
             UpdateDistance();
@@ -348,9 +345,7 @@ namespace GarvaNia.Views
             if (data == null)
             {
                 lstNews.IsRefreshing = true;
-                DateTime fechaConsultaDesde = GlobalVars.User.FechaLlegada;
-                DateTime fechaConsultaHasta = GlobalVars.User.FechaSalida;
-                NoticiaParent parent = await AzureFunction.GetNewsInfo(GlobalVars.Idioma, (byte)newsType, GlobalVars.Hotel.Localizaciones, fechaConsultaDesde, fechaConsultaHasta);
+                NoticiaParent parent = await AzureFunction.GetNewsInfo(GlobalVars.Idioma, (byte)newsType, GlobalVars.Hotel.Localizaciones, GlobalVars.User.FechaLlegada, GlobalVars.User.FechaSalida);
                 if (parent.NoNeedToUpdate)
                 {
                     lstNews.IsRefreshing = false;
@@ -362,8 +357,7 @@ namespace GarvaNia.Views
                 finalList = new List<Noticia>();
                 foreach (NoticiaJSON json in parent.List)
                 {
-                    Noticia n = new Noticia(json);
-                    finalList.Add(n);
+                    finalList.Add(new Noticia(json));
                 }
                 lstNews.IsRefreshing = false;
 
@@ -535,23 +529,22 @@ namespace GarvaNia.Views
         }
 
         /// <summary>
-        /// Items with no position data have Latitud and Longitud cast from the model values.
         /// Headers are skipped because they have no place.
         /// </summary>
         private void UpdateDistance()
         {
-            Location hotelLocation = new Location((double)GlobalVars.Hotel.Latitud, (double)GlobalVars.Hotel.Longitud);
+            Location hotelLocation = new Location(GlobalVars.Hotel.Latitud, GlobalVars.Hotel.Longitud);
             foreach (Noticia n in list)
             {
                 if (!n.EsCabeceraFecha)
                 {
                     if (myLocation != null && tipoDistancia == TipoDistancia.MiPosicion)
                     {
-                        n.DistanciaNumerico = Location.CalculateDistance(myLocation, new Location((double)n.Latitud, (double)n.Longitud), DistanceUnits.Kilometers);
+                        n.DistanciaNumerico = Location.CalculateDistance(myLocation, new Location(n.Latitud, n.Longitud), DistanceUnits.Kilometers);
                     }
                     else
                     {
-                        n.DistanciaNumerico = Location.CalculateDistance(hotelLocation, new Location((double)n.Latitud, (double)n.Longitud), DistanceUnits.Kilometers);
+                        n.DistanciaNumerico = Location.CalculateDistance(hotelLocation, new Location(n.Latitud, n.Longitud), DistanceUnits.Kilometers);
                     }
                     // For example, 3.456 km is shown as "3.46 Km." using the current culture's
                     // decimal separator.

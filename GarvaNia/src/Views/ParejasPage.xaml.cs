@@ -174,15 +174,14 @@ namespace GarvaNia.Views
         {
             // CardImage must be tested before Image. It derives from Image and would otherwise get
             // only the opacity blink.
-            if (sender is CardImage)
+            if (sender is CardImage carta)
             {
-                this.Button_Clicked(sender as CardImage);
+                this.Button_Clicked(carta);
                 return;
             }
 
-            if (sender is Image)
+            if (sender is Image img)
             {
-                var img = sender as Image;
                 img.Opacity = 0.5;
                 await Task.Delay(200);
                 img.Opacity = 1;

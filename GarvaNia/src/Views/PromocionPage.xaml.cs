@@ -43,10 +43,9 @@ namespace GarvaNia.Views
         {
             
             // Only images get tap feedback. The image is dimmed to half opacity for 200 ms.
-            if (!(sender is Image))
+            if (!(sender is Image img))
                 return;
 
-            var img = sender as Image;
             img.Opacity = 0.5;
             await Task.Delay(200);
             img.Opacity = 1;

@@ -30,8 +30,7 @@ namespace GarvaNia.Views
         }
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            if (!(sender is Xamarin.Forms.Image)) return;
-            var img = sender as Xamarin.Forms.Image;
+            if (!(sender is Xamarin.Forms.Image img)) return;
 
             img.Opacity = 0.5;
             var tipoPrueba = GlobalVars.Idioma;
