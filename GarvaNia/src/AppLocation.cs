@@ -31,20 +31,20 @@ namespace GarvaNia
             {
                 // The file holds one text per line, with fields separated by '|' and the numeric
                 // ID in the first field.
-                string linea = await AzureStorage.DownloadTextFile(container, txtSingleFileName);
+                string texto = await AzureStorage.DownloadTextFile(container, txtSingleFileName);
                 // The new table is filled apart and replaces the current one only once every
                 // line has parsed, so a failed load leaves the texts in use whole.
                 var nuevas = new Dictionary<int, TextLocation>();
-                foreach (string part in linea.Split('\n'))
+                foreach (string linea in texto.Split('\n'))
                 {
-                    string[] st = part.Split('|');
+                    string[] campos = linea.Split('|');
                     // A line with no '|' is skipped, such as the empty piece after a trailing
                     // newline. A line ending in "\r" keeps that character in its last field.
-                    if (st.Length == 1) continue;
+                    if (campos.Length == 1) continue;
                     // Add throws on a duplicate ID and int.Parse throws on a non-numeric first
                     // field. Either one ends the whole load in the catch below, so one bad line
                     // discards the downloaded table.
-                    nuevas.Add(int.Parse(st[0]), new TextLocation(part));
+                    nuevas.Add(int.Parse(campos[0]), new TextLocation(linea));
                 }
                 TextLocations = nuevas;
                 // Caches the downloaded table on the device, so LoadTextLocation can use it on the
@@ -305,9 +305,7 @@ namespace GarvaNia
             string textOut = null;
             try
             {
-                TextLocation tex;
-                int idInt = (int)id;
-                tex = TextLocations[idInt];
+                TextLocation tex = TextLocations[(int)id];
                 // An Idiomas value not listed here leaves textOut null, so it also falls back to
                 // English.
                 switch (GlobalVars.Idioma)

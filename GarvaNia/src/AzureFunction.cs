@@ -55,15 +55,15 @@ namespace GarvaNia
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        /// <param name="garvania"></param>
+        /// <param name="functionType"></param>
         /// <returns></returns>
-        static string BuildFunctionString(string key, string value, GarvaNiaFunctionTypes garvania)
+        static string BuildFunctionString(string key, string value, GarvaNiaFunctionTypes functionType)
         {
             // GlobalVars.Hotel must be set before any call. Only a null path triggers the
             // fallback; an empty string is used as the base. Key and value are concatenated as
             // given, so the base must already end with "?" or "&". For example, the fallback base
             // with key "events" and value "A" gives ".../GetCustomerInfo?events=A".
-            if (garvania == GarvaNiaFunctionTypes.HotelCustomer)
+            if (functionType == GarvaNiaFunctionTypes.HotelCustomer)
             {
                 if (GlobalVars.Hotel.PathFunction == null)
                     return AZURE_FUNCTION_URL + key + "=" + value;
@@ -80,14 +80,13 @@ namespace GarvaNia
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        /// <param name="GarvaNia"></param>
+        /// <param name="functionType"></param>
         /// <returns></returns>
-        static Uri BuildFunction(string key, string value, GarvaNiaFunctionTypes GarvaNia)
+        static Uri BuildFunction(string key, string value, GarvaNiaFunctionTypes functionType)
         {
             // The Uri constructor throws if the built string is not an absolute URI. Callers that
             // wrap this in try/catch turn that into their own failure value.
-            Uri uri = new Uri(BuildFunctionString(key, value, GarvaNia));
-            return uri;
+            return new Uri(BuildFunctionString(key, value, functionType));
         }
 
         /// <summary>
@@ -95,22 +94,22 @@ namespace GarvaNia
         /// GlobalVars.Hotel. On any exception it returns an empty HotelUsuario. A body of JSON null
         /// still deserializes to null.
         /// </summary>
-        public static async Task<HotelUsuario> GetHotel(string codigoApp)
+        public static async Task<HotelUsuario> GetHotel(string codigoHotel)
         {
-            HotelUsuario hotel = new HotelUsuario();
+            HotelUsuario hotelUsuario = new HotelUsuario();
             try
             {
                 using var client = new HttpClient();
-                var uri = new Uri(AZURE_FUNCTION_URL + "hotel=" + codigoApp);
+                var uri = new Uri(AZURE_FUNCTION_URL + "hotel=" + codigoHotel);
                 var response = await client.GetStringAsync(uri);
 
-                hotel = JsonConvert.DeserializeObject<HotelUsuario>(response);
+                hotelUsuario = JsonConvert.DeserializeObject<HotelUsuario>(response);
             }
             catch (Exception ex)
             {
                 //Puede que se haya desconectado la red en este momento
             }
-            return hotel;
+            return hotelUsuario;
         }
 
         public static async Task<UltimaActualizacion> GetUltimaActualizacion() {
@@ -121,13 +120,13 @@ namespace GarvaNia
         /// 36-character form. Returns the raw body, or "0" when building the URI or the request
         /// throws.
         /// </summary>
-        public static async Task<string> GetAppBooking(string idHotel, Guid codigoApp)
+        public static async Task<string> GetAppBooking(string idHotel, Guid guidApp)
         {
             string result;
             try
             {
                 using var client = new HttpClient();
-                var uri = BuildFunction("getapp", idHotel + GlobalVars.FIELDSEPARATOR + codigoApp.ToString(), GarvaNiaFunctionTypes.HotelCustomer);
+                var uri = BuildFunction("getapp", idHotel + GlobalVars.FIELDSEPARATOR + guidApp.ToString(), GarvaNiaFunctionTypes.HotelCustomer);
                 result = CleanResult(await client.GetStringAsync(uri));
             }
             catch (Exception ex)
@@ -141,25 +140,25 @@ namespace GarvaNia
         /// Obtiene la información correspondiente a la reserva. 
         /// </summary>
         /// <param name="idHotel"></param>
-        /// <param name="codigoApp"></param>
+        /// <param name="codigoReserva"></param>
         /// <returns></returns>
-        public static async Task<HotelUsuario> GetBooking(string idHotel, string codigoApp)
+        public static async Task<HotelUsuario> GetBooking(string idHotel, string codigoReserva)
         {
-            HotelUsuario hotel = new HotelUsuario();
+            HotelUsuario hotelUsuario = new HotelUsuario();
             try
             {
                 using var client = new HttpClient();
-                // Field order is language number, hotel, app code. The language goes as the enum's
-                // integer value. Any failure leaves the empty HotelUsuario created above.
-                var uri = BuildFunction("booking", ((int)GlobalVars.Idioma).ToString() + GlobalVars.FIELDSEPARATOR + idHotel + GlobalVars.FIELDSEPARATOR + codigoApp, GarvaNiaFunctionTypes.HotelCustomer);
+                // Field order is language number, hotel, booking code. The language goes as the
+                // enum's integer value. Any failure leaves the empty HotelUsuario created above.
+                var uri = BuildFunction("booking", ((int)GlobalVars.Idioma).ToString() + GlobalVars.FIELDSEPARATOR + idHotel + GlobalVars.FIELDSEPARATOR + codigoReserva, GarvaNiaFunctionTypes.HotelCustomer);
                 var response = await client.GetStringAsync(uri);
-                hotel = JsonConvert.DeserializeObject<HotelUsuario>(response);
+                hotelUsuario = JsonConvert.DeserializeObject<HotelUsuario>(response);
             }
             catch (Exception ex)
             {
                 //Puede que se haya desconectado la red en este momento
             }
-            return hotel;
+            return hotelUsuario;
         }
 
         /// <summary>
@@ -180,10 +179,10 @@ namespace GarvaNia
             // missing, the text is null and the StringReader constructor throws. Nothing here
             // catches it, so the exception reaches the caller of GetCultural.
             string resultCultural = await AzureStorage.DownloadTextFile(AzureStorage.GetContainer(containerNameGarvaNia), "Cultura.xml");
-            var xmlSerializer2 = new XmlSerializer(typeof(H2DCultura));
+            var xmlSerializer = new XmlSerializer(typeof(H2DCultura));
             using (System.IO.TextReader reader = new System.IO.StringReader(resultCultural))
             {
-                H2DCultura elements = (H2DCultura)xmlSerializer2.Deserialize(reader);
+                H2DCultura elements = (H2DCultura)xmlSerializer.Deserialize(reader);
 
                 foreach (H2DCulturaItem e in elements.Row)
                 {
@@ -247,8 +246,7 @@ namespace GarvaNia
             Uri uri = BuildFunction("encuesta", idHotel.ToString() + GlobalVars.FIELDSEPARATOR + ((int)idioma).ToString(), GarvaNiaFunctionTypes.HotelCustomer);
             string result = await client.GetStringAsync(uri);
 
-            EncuestaList list = JsonConvert.DeserializeObject<EncuestaList>(result);
-            return list;
+            return JsonConvert.DeserializeObject<EncuestaList>(result);
         }
         /// <summary>
         /// Añade una evento al hotel
@@ -354,23 +352,23 @@ namespace GarvaNia
             {
                 // Guests whose Nombre is null or empty are dropped. The rest keep their original
                 // order.
-                List<Pax> list2 = new List<Pax>();
+                List<Pax> paxesConNombre = new List<Pax>();
                 foreach (Pax p in list)
                 {
                     if (!string.IsNullOrEmpty(p.Nombre))
                     {
-                        list2.Add(p);
+                        paxesConNombre.Add(p);
                     }
                 }
-                CardexJson c = new CardexJson();
-                c.Paxes = list2;
+                CardexJson cardex = new CardexJson();
+                cardex.Paxes = paxesConNombre;
                 // Arrival and departure dates come from GlobalVars.User, not from the parameters.
                 // Only the arrival time comes from horaLlegada.
-                c.FechaLlegada = GlobalVars.User.FechaLlegada;
-                c.FechaSalida = GlobalVars.User.FechaSalida;
-                c.HoraLlegada = horaLlegada;
-                c.GUIDApp = GlobalVars.Configuracion.GUIDApp;
-                string postBody = JsonConvert.SerializeObject(c);
+                cardex.FechaLlegada = GlobalVars.User.FechaLlegada;
+                cardex.FechaSalida = GlobalVars.User.FechaSalida;
+                cardex.HoraLlegada = horaLlegada;
+                cardex.GUIDApp = GlobalVars.Configuracion.GUIDApp;
+                string postBody = JsonConvert.SerializeObject(cardex);
                 // Hour and minute are sent unpadded, so an arrival at 09:05 adds the fields "9"
                 // and "5". The language comes from Configuracion.IdiomaInt, not GlobalVars.Idioma.
                 string uriPath = BuildFunctionString("cardex", idHotel +
@@ -467,7 +465,7 @@ namespace GarvaNia
                         element.Tipo = tipo;
                         // Type 0 items are kept only if at least one day of the stay falls inside
                         // their FechaDesde to FechaHasta range, both ends inclusive.
-                        if (tipo == 0)
+                        if (tipo == (byte)NewsPage.NewsType.Noticias)
                         {
                             element.fechaDesde = GlobalVars.String2DateTime(e.FechaDesde);
                             element.fechaHasta = GlobalVars.String2DateTime(e.FechaHasta);

@@ -29,8 +29,7 @@ namespace GarvaNia
             // surfaces later, on the first operation.
             CloudStorageAccount storageAccount = CloudStorageAccount.Parse(StorageConnection);
             CloudBlobClient blobClient = storageAccount.CreateCloudBlobClient();
-            var container = blobClient.GetContainerReference(containerName);
-            return container;
+            return blobClient.GetContainerReference(containerName);
         }
 
         /// <summary>
@@ -53,9 +52,9 @@ namespace GarvaNia
                 {
                     // Every listed item must be a block blob. A page blob or an append blob makes
                     // Cast throw InvalidCastException.
-                    IEnumerable<string> uris = response.Results.Cast<CloudBlockBlob>().Select(b => b.Name);
+                    IEnumerable<string> blobNames = response.Results.Cast<CloudBlockBlob>().Select(b => b.Name);
 
-                    allBlobsList.AddRange(uris);
+                    allBlobsList.AddRange(blobNames);
                 }
                 continueToken = response.ContinuationToken;
             } while (continueToken != null);
@@ -283,8 +282,7 @@ namespace GarvaNia
             foreach (string file in names)
             {
                 byte[] result = await GetFileAsync(container, file);
-                string resultString = Encoding.UTF8.GetString(result);
-                allFiles.Add(resultString);
+                allFiles.Add(Encoding.UTF8.GetString(result));
             }
 
             return allFiles;

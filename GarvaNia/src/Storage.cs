@@ -22,10 +22,7 @@ namespace GarvaNia
         /// <param name="foto">Foto.</param>
         public static string GetImagePathFromHotelFolder(string foto, bool cache = true)
         {
-
-            string url = (GetImageSourceFromHotelFolder(foto, cache) as UriImageSource).Uri.AbsoluteUri;
-
-            return url;
+            return (GetImageSourceFromHotelFolder(foto, cache) as UriImageSource).Uri.AbsoluteUri;
         }
 
         public static ImageSource GetImageSourceFromHotelFolder(string foto, bool cache = true)
@@ -39,16 +36,16 @@ namespace GarvaNia
             // GetImageUrl maps the name by its prefix: "#" becomes a local file, "*" becomes
             // shared storage, "http" is used as is, and anything else is placed under the hotel's
             // storage path.
-            string foto2 = GetImageUrl(foto, GlobalVars.Hotel.PathStorage);
-            if (foto2.StartsWith("file://"))
+            string url = GetImageUrl(foto, GlobalVars.Hotel.PathStorage);
+            if (url.StartsWith("file://"))
             {
-                return new FileImageSource { File = foto2 };
+                return new FileImageSource { File = url };
             }
             else
             {
                 return new UriImageSource
                 {
-                    Uri = new Uri(foto2),
+                    Uri = new Uri(url),
                     CachingEnabled = cache,
                     CacheValidity = TimeSpan.MaxValue
                 };
@@ -63,16 +60,16 @@ namespace GarvaNia
             }
             // Same mapping as the hotel folder, except that plain names resolve under
             // PathGarvaNiaStorage.
-            string foto2 = GetImageUrl(foto, GlobalVars.Hotel.PathGarvaNiaStorage);
-            if (foto2.StartsWith("file://"))
+            string url = GetImageUrl(foto, GlobalVars.Hotel.PathGarvaNiaStorage);
+            if (url.StartsWith("file://"))
             {
-                return new FileImageSource { File = foto2 };
+                return new FileImageSource { File = url };
             }
             else
             {
                 return new UriImageSource
                 {
-                    Uri = new Uri(foto2),
+                    Uri = new Uri(url),
                     CachingEnabled = cache,
                     CacheValidity = TimeSpan.MaxValue
                 };
@@ -91,8 +88,8 @@ namespace GarvaNia
 
 
         /// <summary>
-        /// imgName must be non-empty, because an empty string throws at imgName[0]. The callers
-        /// shown check this first.
+        /// imgName must be non-empty, because an empty string throws at imgName[0]. Both callers
+        /// check this first.
         /// </summary>
         static string GetImageUrl(string imgName, string pathStorage)
         {

@@ -80,12 +80,11 @@ namespace NorviDex
 		/// <summary>
 		/// Same calculation as PaxDTO.CalcularEdad; keep both in step.
 		/// </summary>
-		public static int CalcularEdad(DateTime fecha, DateTime fechaParaCalcularEdad)
+		public static int CalcularEdad(DateTime fechaNacimiento, DateTime fechaActual)
 		{
-			DateTime fechaActual = fechaParaCalcularEdad;
-			int age = fechaActual.Year - fecha.Year;
-			int month = fecha.Month;
-			int day = fecha.Day;
+			int age = fechaActual.Year - fechaNacimiento.Year;
+			int month = fechaNacimiento.Month;
+			int day = fechaNacimiento.Day;
 
 			// In years not divisible by 4, 29 February is moved to 1 March so the DateTime below
 			// can be built; the year 1900 is still treated as a leap year.
@@ -98,8 +97,7 @@ namespace NorviDex
 				}
 			}
 
-			// Time of day in fechaParaCalcularEdad counts, so midnight dates give the usual
-			// result.
+			// Time of day in fechaActual counts, so midnight dates give the usual result.
 			if (new DateTime(fechaActual.Year, month, day) > fechaActual)
 			{
 				age--;

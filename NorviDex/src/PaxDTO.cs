@@ -40,12 +40,11 @@ namespace NorviDex
 		/// <summary>
 		/// Years between the two dates, less one if the birthday has not come yet that year.
 		/// </summary>
-		public static int CalcularEdad(DateTime fecha, DateTime fechaParaCalcularEdad)
+		public static int CalcularEdad(DateTime fechaNacimiento, DateTime fechaActual)
 		{
-			DateTime fechaActual = fechaParaCalcularEdad;
-			int age = fechaActual.Year - fecha.Year;
-			int month = fecha.Month;
-			int day = fecha.Day;
+			int age = fechaActual.Year - fechaNacimiento.Year;
+			int month = fechaNacimiento.Month;
+			int day = fechaNacimiento.Day;
 
 			// In years not divisible by 4, 29 February becomes 1 March so the DateTime below can
 			// be built; born 2004-02-29, on 2023-02-28 the result is 18, on 2023-03-01 it is 19.
@@ -58,7 +57,7 @@ namespace NorviDex
 				}
 			}
 
-			// Time of day in fechaParaCalcularEdad counts: on the birthday itself a later hour
+			// Time of day in fechaActual counts: on the birthday itself a later hour
 			// still gives the full age.
 			if (new DateTime(fechaActual.Year, month, day) > fechaActual)
 			{
