@@ -114,10 +114,8 @@ namespace GarvaNia.Views
             // FontSizeProvider and Configuracion must already be set before this page opens,
             // because their members are read here.
             FontSizeProvider FSP = GlobalVars.FontSizeProvider;
-            // The {1} in braces is an interpolated constant, so this line always shows 1; the date
-            // on the next line is fixed text as well.
-            ctTexto.Text = $"VersionAppNumber:{1}\n" +
-                           $"VersionApp:10/03/2022\n" +
+            ctTexto.Text = $"VersionAppNumber:{GlobalVars.VersionAppNumber}\n" +
+                           $"VersionApp:{GlobalVars.VersionApp}\n" +
                            $"Device:{deviceModel}\n" +
                            $"manufacturer:{deviceManufacturer}\n" +
                            $"deviceName:{deviceName}\n" +

@@ -180,11 +180,10 @@ namespace GarvaNia.Views
 
         private async void lst_Refreshing(object sender, EventArgs e)
         {
-            Configuration config = GlobalVars.Configuracion;
             // The downloaded text is saved to configuration before it is parsed, so the stored
             // copy and GlobalVars.Animacion both come from the same download.
             String fichero = await AzureStorage.DownloadTextFile(GlobalVars.Hotel.ContainerName, "animacion.json");
-            config.AnimacionTexto = fichero;
+            GlobalVars.Configuracion.AnimacionTexto = fichero;
             GlobalVars.SaveConfiguration();
             GlobalVars.Animacion = JsonConvert.DeserializeObject<List<AnimacionItem>>(GlobalVars.Configuracion.AnimacionTexto);
 

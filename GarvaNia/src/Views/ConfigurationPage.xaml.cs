@@ -183,11 +183,11 @@ namespace GarvaNia.Views
                 var oldIdioma = GlobalVars.Idioma;
 
                 if (img == ImgAleman)
-                    GlobalVars.Configuracion.IdiomaInt = 2;
+                    GlobalVars.Configuracion.IdiomaInt = (int)Idiomas.Aleman;
                 if (img == ImgIngles)
-                    GlobalVars.Configuracion.IdiomaInt = 1;
+                    GlobalVars.Configuracion.IdiomaInt = (int)Idiomas.Ingles;
                 if (img == ImgCastellano)
-                    GlobalVars.Configuracion.IdiomaInt = 0;
+                    GlobalVars.Configuracion.IdiomaInt = (int)Idiomas.Castellano;
 
                 
 
@@ -236,7 +236,7 @@ namespace GarvaNia.Views
 
                 // On Android the process ends right after the notice. Other platforms only return
                 // to the previous page.
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                     System.Environment.Exit(0);
 
                 await Navigation.PopAsync();

@@ -17,7 +17,7 @@ namespace GarvaNia.Views
             public int NumLinea { get; set; }
             public string Cabecera { get; set; }
             public string PathImagen { get; set; }
-            public string Email { get; set; }
+            public string Contacto { get; set; }
             public string TextoInformativo { get; set; }
             public string UsoAppKey { get; set; }
 
@@ -26,7 +26,7 @@ namespace GarvaNia.Views
             {
                 get
                 {
-                    if (Email == null)
+                    if (Contacto == null)
                         return null;
 
                     if (IsWhatsApp)
@@ -46,10 +46,10 @@ namespace GarvaNia.Views
             {
                 get
                 {
-                    if (Email == null)
+                    if (Contacto == null)
                         return false;
 
-                    if (Email.StartsWith("+"))
+                    if (Contacto.StartsWith("+"))
                         return true;
 
                     return false;
@@ -60,9 +60,9 @@ namespace GarvaNia.Views
             {
                 get
                 {
-                    if (Email == null)
+                    if (Contacto == null)
                         return false;
-                    if (Email.StartsWith("print:"))
+                    if (Contacto.StartsWith("print:"))
                         return true;
                     return false;
                 }
@@ -72,9 +72,9 @@ namespace GarvaNia.Views
             {
                 get
                 {
-                    if (Email == null)
+                    if (Contacto == null)
                         return false;
-                    if (Email.StartsWith("tel:"))
+                    if (Contacto.StartsWith("tel:"))
                         return true;
                     return false;
                 }
@@ -119,7 +119,7 @@ namespace GarvaNia.Views
         {
             if (lstHotel.SelectedItem == null)
                 return;
-            var url = (lstHotel.SelectedItem as Contactar).Email;
+            var url = (lstHotel.SelectedItem as Contactar).Contacto;
         }
 
         private void CargarFoto(string foto)
@@ -144,7 +144,7 @@ namespace GarvaNia.Views
                     linea.Cabecera = item.CabeceraFRA;
                 // Row numbers start at 1 and follow the order of GlobalVars.Contactar.List.
                 linea.NumLinea = numLin++;
-                linea.Email = item.Contacto;
+                linea.Contacto = item.Contacto;
                 linea.UsoAppKey = item.UsoAppKey;
                 linea.TextoInformativo = GlobalVars.GetStringWithLanguaje(item.TextoInformativo);
                 lst.Add(linea);
@@ -172,7 +172,7 @@ namespace GarvaNia.Views
             // one instance.
             get => _OnClickableLabel ?? (_OnClickableLabel = new Command<object>((object currentObject) =>
             {
-                Test(currentObject);
+                AbrirContacto(currentObject);
 
             }));
         }
@@ -181,7 +181,7 @@ namespace GarvaNia.Views
         /// <summary>
         /// Runs when a row's icon is tapped, with that row's Contactar as the parameter.
         /// </summary>
-        private void Test(object currentObject)
+        private void AbrirContacto(object currentObject)
         {
             var item = currentObject as Contactar;
 
@@ -190,7 +190,7 @@ namespace GarvaNia.Views
             GlobalVars.AddUsoApp(item.UsoAppKey, false);
 
             // A null contact string, or one with a "print:" prefix, starts no action here.
-            if (item.Email != null)
+            if (item.Contacto != null)
             {
                 if (item.IsWhatsApp)
                 {
@@ -203,13 +203,13 @@ namespace GarvaNia.Views
                         // Drop the leading "+" so WhatsApp gets digits only, e.g. "+34600111222"
                         // becomes "34600111222". The text is escaped for the query string, so an
                         // "&", "#" or "+" in it stays in the message.
-                        string url = "https://api.whatsapp.com/send?phone=" + item.Email.Substring(1) + "&text=" + Uri.EscapeDataString(txtUsuario);
+                        string url = "https://api.whatsapp.com/send?phone=" + item.Contacto.Substring(1) + "&text=" + Uri.EscapeDataString(txtUsuario);
                         Xamarin.Essentials.Browser.OpenAsync(new Uri(url), BrowserLaunchMode.SystemPreferred);
                     }
                     else
                     {
                         var txtUsuario = GlobalVars.GetTextToSendData(GlobalVars.User, false) + "\n" + item.Cabecera + "\n";
-                        MyCrossLibrary.SendTextToWhatsApp(item.Email.Substring(1), txtUsuario);
+                        MyCrossLibrary.SendTextToWhatsApp(item.Contacto.Substring(1), txtUsuario);
                     }
 
                     return;
@@ -221,15 +221,15 @@ namespace GarvaNia.Views
                     {
                         // Keep everything after the first colon, so "tel:971000000" dials
                         // "971000000".
-                        PlacePhoneCall(item.Email.Substring(item.Email.IndexOf(':') + 1));
+                        PlacePhoneCall(item.Contacto.Substring(item.Contacto.IndexOf(':') + 1));
                     }
                     else
                     {
                         // Obtenemos texto email del usuario.
-                        var urlEmail = GlobalVars.GetTextToSendData(GlobalVars.User, true);
+                        var textoEmail = GlobalVars.GetTextToSendData(GlobalVars.User, true);
 
                         // Envio de email utilizando Email nativo.
-                        Tools.SendEmail(item.Cabecera, urlEmail, item.Email);
+                        Tools.SendEmail(item.Cabecera, textoEmail, item.Contacto);
                     }
                 }
             }

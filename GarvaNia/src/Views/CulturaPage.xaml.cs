@@ -56,7 +56,7 @@ namespace GarvaNia.Views
         /// </summary>
         private async void LoadCultural(bool forceUpdate)
         {
-            string key = "cultural";
+            string key = TheKeys.KEYCULTURAL;
             string value = null;
             // A DateTime at its default year 1 means the list was never downloaded, so local
             // storage is skipped.

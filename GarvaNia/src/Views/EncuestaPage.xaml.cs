@@ -59,20 +59,18 @@ namespace GarvaNia.Views
 
         async Task LoadEncuestas()
         {
-            string locKey = "encuesta";
+            string locKey = TheKeys.KEYENCUESTA;
             // Once the questions are stored on the device, later loads read only that stored copy
             // and never call the service again.
             if (GlobalVars.IsKeyStored(locKey))
             {
-                string sEnceusta = GlobalVars.GetKey(locKey);
-                encuestas = JsonConvert.DeserializeObject<EncuestaList>(sEnceusta);
+                encuestas = JsonConvert.DeserializeObject<EncuestaList>(GlobalVars.GetKey(locKey));
             }
             else
             {
                 encuestas = await AzureFunction.GetEncuesta(GlobalVars.Hotel.IDHotel, GlobalVars.Idioma);
 
-                string sencuestas = JsonConvert.SerializeObject(encuestas);
-                GlobalVars.StoreKey(locKey, sencuestas);
+                GlobalVars.StoreKey(locKey, JsonConvert.SerializeObject(encuestas));
             }
             
             ctStack.Children.Clear();
@@ -123,7 +121,7 @@ namespace GarvaNia.Views
                         Source = "star_outline",
                         Aspect = Aspect.AspectFit,
                         StarNumber = i,
-                        ParentGrid = list,
+                        EstrellasFila = list,
                         Encuesta = enc
                     };
                     list.Add(img);
@@ -177,9 +175,9 @@ namespace GarvaNia.Views
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             if (!(sender is MyImage img)) return;
-            // ParentGrid holds only the four stars of this question's row, so other questions are
-            // unaffected.
-            foreach (MyImage image in img.ParentGrid)
+            // EstrellasFila holds only the four stars of this question's row, so other questions
+            // are unaffected.
+            foreach (MyImage image in img.EstrellasFila)
             {
                 // Stars up to and including the tapped one are filled and the rest are cleared.
                 // Tapping index 1 fills stars 0 and 1 and clears stars 2 and 3.
@@ -205,7 +203,7 @@ namespace GarvaNia.Views
     {
         public string Tag;
         public int StarNumber;
-        public List<MyImage> ParentGrid;
+        public List<MyImage> EstrellasFila;
         public EncuestaPage.Encuesta Encuesta;
     }
 

@@ -34,8 +34,7 @@ namespace GarvaNia.Views
 
             ctTexto.Text = AppLocation.GetTextLocation(TextLocationID.FechasEstancia_Texto);
             BtOk.Text = AppLocation.GetTextLocation(TextLocationID.Si);                                  
-            DateTime hoy = DateTime.Today;
-            ctFechaLlegada.Date = hoy;
+            ctFechaLlegada.Date = DateTime.Today;
 
             ctEtNombre.Text = AppLocation.GetTextLocation(TextLocationID.Main_Nombre);
             ctNombre.Text = GlobalVars.User.NCliente;
@@ -67,7 +66,7 @@ namespace GarvaNia.Views
             int noches = int.Parse(this.ctNoches.Text);
             // The arrival date plus the nights gives the departure date: arrival on the 10th with
             // 3 nights leaves on the 13th.
-            ctFechaSalida.Date = ctFechaLlegada.Date.AddDays((double)noches);            
+            ctFechaSalida.Date = ctFechaLlegada.Date.AddDays(noches);            
         }
 
         #region Animations handlers
@@ -173,8 +172,8 @@ namespace GarvaNia.Views
         void BtOk_Clicked(object sender, EventArgs e)
         {           
             GlobalVars.User.NCliente = ctNombre.Text;
-            GlobalVars.User.FechaLlegada = (DateTime)ctFechaLlegada.Date;
-            GlobalVars.User.FechaSalida = (DateTime)ctFechaSalida.Date;
+            GlobalVars.User.FechaLlegada = ctFechaLlegada.Date;
+            GlobalVars.User.FechaSalida = ctFechaSalida.Date;
             // The name and both dates are stored on the user before it is saved; the popup closes
             // only afterwards.
             GlobalVars.SaveUser();

@@ -81,12 +81,6 @@ namespace GarvaNia.Views
 
             if (img == IconMaps)
             {
-                string url;
-                if (Device.RuntimePlatform == "iOS")
-                    url = "http://maps.apple.com/daddr=" + GlobalVars.Double2String(noticia.Latitud) + "," + GlobalVars.Double2String(noticia.Longitud);
-                else 
-                    url = "https://www.google.com/maps/dir/?api=1&destination=" + GlobalVars.Double2String(noticia.Latitud) + "," + GlobalVars.Double2String(noticia.Longitud);
-                
                 var location = new Xamarin.Essentials.Location(noticia.Latitud, noticia.Longitud);
                 var options = new MapLaunchOptions { NavigationMode = NavigationMode.None };
                 await Xamarin.Essentials.Map.OpenAsync(location, options);

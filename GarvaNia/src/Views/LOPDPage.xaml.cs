@@ -29,7 +29,7 @@ namespace GarvaNia.Views
             GlobalPages.InitializePage(this,!showButton);
            
             tapGestureRecognizer.Tapped += TapGestureRecognizer_Tapped;
-            CargarIdiomas();
+            CargarTextos();
             ImgLogo.Source = Storage.GetImageSourceFromHotelFolder("Welcome.jpg", true);
             // Not awaited: caching the localized loading image runs in the background while the
             // page shows.
@@ -100,7 +100,7 @@ namespace GarvaNia.Views
 
         }
 
-        private void CargarIdiomas()
+        private void CargarTextos()
         {
 
             BtCheck.Text = AppLocation.GetTextLocation(TextLocationID.Welcome_BotonAceptar);

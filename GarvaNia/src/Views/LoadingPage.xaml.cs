@@ -66,8 +66,7 @@ namespace GarvaNia.Views
 
         private async Task CargarImagenHotel()
         {
-            var fileName = "Loading/Loading_XXX.jpg";
-            fileName = GlobalVars.GetStringWithLanguaje(fileName);
+            var fileName = GlobalVars.GetStringWithLanguaje("Loading/Loading_XXX.jpg");
 
             ImgLogo.Source = await CachedImage.LoadToFileAsync(Storage.GetImagePathFromHotelFolder(fileName, true));
         }
@@ -133,8 +132,7 @@ namespace GarvaNia.Views
         {
             try
             {
-                MainPage mainPage = new MainPage();
-                await Navigation.PushAsync(mainPage);
+                await Navigation.PushAsync(new MainPage());
                 // The loading page is removed only after the main page has been pushed and shown,
                 // so the stack is never empty during the change.
                 await Task.Delay(2000);

@@ -31,7 +31,7 @@ namespace GarvaNia.Views {
         /// A command that fails, or that the tank refuses (Result false), is reported with an
         /// alert.
         /// </summary>
-        private async void azure(String accion) {
+        private async void EnviarAccion(String accion) {
 
             try {
                 var response = await AzureFunction.InsertarAccionPecera(1, accion);
@@ -45,34 +45,34 @@ namespace GarvaNia.Views {
         }
 
         private void btVen_Clicked(object sender, EventArgs e) {
-            azure("ven");
+            EnviarAccion("ven");
 
         }
         private void btSaluda_Clicked(object sender, EventArgs e) {
-            azure("saluda");
+            EnviarAccion("saluda");
 
         }
         private void btLoop_Clicked(object sender, EventArgs e) {
-            azure("loop");
+            EnviarAccion("loop");
 
         }
         /// <summary>
         /// The Vuelve button sends "vete", not "vuelve".
         /// </summary>
         private void btVuelve_Clicked(object sender, EventArgs e) {
-            azure("vete");
+            EnviarAccion("vete");
 
         }
         private void btComer_Clicked(object sender, EventArgs e) {
-            azure("comer");
+            EnviarAccion("comer");
 
         }
         private void btDormir_Clicked(object sender, EventArgs e) {
-            azure("dormir");
+            EnviarAccion("dormir");
 
         }
         private void btDespertar_Clicked(object sender, EventArgs e) {
-            azure("despertar");
+            EnviarAccion("despertar");
 
         }
 

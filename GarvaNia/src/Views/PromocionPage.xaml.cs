@@ -27,8 +27,8 @@ namespace GarvaNia.Views
             BindingContext = this;
             InitializeComponent();
             GlobalPages.InitializePage(this, true);
-            var sizeRow = lstNews.Measure(0, this.Height).Request;
-            double height = sizeRow.Height - 80;
+            var sizeList = lstNews.Measure(0, this.Height).Request;
+            double height = sizeList.Height - 80;
 
             // All offers share the measured list height minus 80. For example, a height of 880
             // with 4 offers gives rows of 200 each; an empty list counts as one offer. The cast
@@ -85,9 +85,9 @@ namespace GarvaNia.Views
             lstNews.SelectedItem = null;
 
             string answerYes = AppLocation.GetTextLocation(TextLocationID.Promocion_Oferta_Si);
-            var ready = await DisplayAlert(null, item.Guion_Accion.TextoConfirmacion.GetText(GlobalVars.Configuracion.IdiomaInt), answerYes, AppLocation.GetTextLocation(TextLocationID.Promocion_Oferta_No));
+            var accepted = await DisplayAlert(null, item.Guion_Accion.TextoConfirmacion.GetText(GlobalVars.Configuracion.IdiomaInt), answerYes, AppLocation.GetTextLocation(TextLocationID.Promocion_Oferta_No));
 
-            if (ready)
+            if (accepted)
             {
                 // An email is sent only when the offer has a subject. The body is the user's data,
                 // an HTML line break, then the subject.

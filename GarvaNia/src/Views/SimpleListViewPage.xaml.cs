@@ -173,8 +173,7 @@ namespace GarvaNia.Views
                 return;
             }
 
-            var hotelPage = new HotelDetailPage(pagina, item);
-            await Navigation.PushAsync(hotelPage);
+            await Navigation.PushAsync(new HotelDetailPage(pagina, item));
         }
 
         public class SubMenu

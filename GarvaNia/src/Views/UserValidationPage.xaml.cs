@@ -21,7 +21,7 @@ namespace GarvaNia.Views
             InitializeComponent();
             Title = AppLocation.GetTextLocation(TextLocationID.Validation_Title);
             tapGestureRecognizer.Tapped += TapGestureRecognizer_Tapped;
-            CargarIdiomas();
+            CargarTextos();
             Cargar();
         }
         private async void Cargar()
@@ -33,11 +33,10 @@ namespace GarvaNia.Views
             if (!(sender is Xamarin.Forms.Image img)) return;
 
             img.Opacity = 0.5;
-            var tipoPrueba = GlobalVars.Idioma;
             await Task.Delay(200);
             img.Opacity = 1;
         }
-        private void CargarIdiomas()
+        private void CargarTextos()
         {
             etInfo.Text = AppLocation.GetTextLocation(TextLocationID.Validation_Bienvenido);
             BtCheck.Text = AppLocation.GetTextLocation(TextLocationID.Validation_BotonCheck);
@@ -128,7 +127,6 @@ namespace GarvaNia.Views
                     return;
                 }
 
-                NorviDex.Usuario usuarioMasAntiguo = new Usuario();
                 GlobalVars.User = hu.Usuario;
                 GlobalVars.SaveUser();
                 // The agenda kept for the previous booking (or for none) is not this booking's.
@@ -237,7 +235,6 @@ namespace GarvaNia.Views
                 }
 
                 // Ok, inicializo todo
-                NorviDex.Usuario usuarioMasAntiguo = new Usuario();
                 GlobalVars.User = hu.Usuario;
                 if (GlobalVars.User.CheckIn || GlobalVars.User.CheckOut)
                 {

@@ -11,9 +11,9 @@ namespace GarvaNia.Views
         /// The usage is registered before the page is built. Components must be initialized before
         /// the web source is set, because webView exists only after InitializeComponent.
         /// </summary>
-        public WebPage(string title, string html_web, string UsoApp)
+        public WebPage(string title, string html_web, string usoApp)
         {
-            GlobalVars.AddUsoApp(UsoApp, false);
+            GlobalVars.AddUsoApp(usoApp, false);
 
             BindingContext = this;
 
