@@ -151,8 +151,8 @@ namespace GarvaNia
             // Gives the same language list as this hotel's Idiomas entry in Build. The two must be
             // changed together.
             hotel.Idiomas = new int[2];
-            hotel.Idiomas[0] = 0;        //ESP
-            hotel.Idiomas[1] = 1;        //INGLES
+            hotel.Idiomas[0] = (int)Idiomas.Castellano;
+            hotel.Idiomas[1] = (int)Idiomas.Ingles;
 
             hotel.TitularFont = "Glypha-Bold";             //WEB APP & XAMARIN ANDROID
             hotel.TextoLightFont = "Glypha";               //WEB APP & XAMARIN ANDROID

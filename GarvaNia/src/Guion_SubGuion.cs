@@ -18,9 +18,9 @@ namespace GarvaNia
       public double FontMultiplier { get; set; }
     public string GetText(int idioma)
     {
-      if (idioma == 0) return (ESP);
-      if (idioma == 1) return (ING);
-      if (idioma == 2) return (ALE);
+      if (idioma == (int)Idiomas.Castellano) return (ESP);
+      if (idioma == (int)Idiomas.Ingles) return (ING);
+      if (idioma == (int)Idiomas.Aleman) return (ALE);
       return ("?");
     }
   }
@@ -172,9 +172,7 @@ namespace GarvaNia
       Regimen = new Guion_Regimen();
       Regimen.Test();
       TiposHab = new Guion_TiposHab();
-      // g is TiposHab itself, so the sample fills its Acciones.
-      Guion_TiposHab g = TiposHab;
-      g.Test();
+      TiposHab.Test();
     }
   }
 }

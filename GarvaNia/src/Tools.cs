@@ -31,12 +31,12 @@ namespace GarvaNia
                 // see the addresses if the To field comes up empty.
                 if (Device.RuntimePlatform == Device.iOS)
                 {
-                    string aux = null;
+                    string recipientList = null;
                     // Joins the addresses with ';' and then drops the trailing separator, e.g. [a,
-                    // b] gives "a;b"; an empty list leaves aux null.
-                    foreach (string email in recipients) aux += email + ";";
-                    if (aux != null) aux = aux.Substring(0, aux.Length - 1);
-                    body = "<p>If <b>to</b> is empty, please, send email to:<b>" + aux + "</b></p><br/>" + body;
+                    // b] gives "a;b"; an empty list leaves recipientList null.
+                    foreach (string email in recipients) recipientList += email + ";";
+                    if (recipientList != null) recipientList = recipientList.Substring(0, recipientList.Length - 1);
+                    body = "<p>If <b>to</b> is empty, please, send email to:<b>" + recipientList + "</b></p><br/>" + body;
                 }
 
                 var message = new EmailMessage
